@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Kursach
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,352 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Navigation;
+
+namespace Kursach
+{
+    public partial class ChangesBooks : Page
+    {
+        /// <summary>
+        /// One connection is shared by every operation. It is opened just before each command and
+        /// closed right after, and opening it while it is already open throws. This is why every
+        /// path closes it before the next Open.
+        /// </summary>
+        SqlConnection connection = new SqlConnection(@"Data Source = db-host.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlDataAdapter adapter;
+        DataTable Table;
+        public ChangesBooks()
+        {
+            InitializeComponent();
+            VisibleDataBase();
+
+        }
+        private void VisibleDataBase()
+        {
+            // The list is read from ChangesBook, while updates go to the DataBook table and keep
+            // its column names such as AvtorFIO and Formatk. The two names are not
+            // interchangeable.
+            SqlCommand command = new SqlCommand("SELECT * FROM ChangesBook", connection);
+            adapter = new SqlDataAdapter(command);
+            Table = new DataTable();
+            try
+            {
+                connection.Open();
+                adapter.Fill(Table);
+                // The grid is bound to the table's default view, so the selected items are
+                // DataRowView objects, which DisplayText and RefrashData_Click cast back to rows.
+                Grid.ItemsSource = Table.DefaultView;
+                connection.Close();
+            }
+            catch (Exception ex)
+            {
+                // On failure the message is shown and the grid keeps whatever source it had
+                // before.
+                MessageBox.Show(ex.Message);
+                connection.Close();
+            }
+        }
+        private void DisplayText()
+        {
+            try
+            {
+                if (Grid.SelectedItems != null)
+                {
+                    // Every selected row is copied into the same boxes, so with several rows
+                    // selected the last one in SelectedItems is what stays shown.
+                    for (int i = 0; i < Grid.SelectedItems.Count; i++)
+                    {
+                        DataRowView row = Grid.SelectedItems[i] as DataRowView;
+                        if (row != null)
+                        {
+                            DataRow csRow = row.Row;
+
+                            // The fields are read by column position, not by name. Index 0 must be
+                            // the book ID and 1–18 must follow the order of the edit boxes, so any
+                            // change to the column order of ChangesBook shifts every field.
+                            ID.Text = csRow[0].ToString();
+                            Nazvanie.Text = csRow[1].ToString();
+                            Avtor.Text = csRow[2].ToString();
+                            Seria.Text = csRow[3].ToString();
+                            Section.Text = csRow[4].ToString();
+                            Izdatelsttvo.Text = csRow[5].ToString();
+                            Isbn.Text = csRow[6].ToString();
+                            Artikyl.Text = csRow[7].ToString();
+                            Vozrast.Text = csRow[8].ToString();
+                            God.Text = csRow[9].ToString();
+                            Str.Text = csRow[10].ToString();
+                            Pereplet.Text = csRow[11].ToString();
+                            Paper.Text = csRow[12].ToString();
+                            Format.Text = csRow[13].ToString();
+                            Ves.Text = csRow[14].ToString();
+                            Img.Text = csRow[15].ToString();
+                            Abz1.Text = csRow[16].ToString();
+                            Abz2.Text = csRow[17].ToString();
+                            Abz3.Text = csRow[18].ToString();
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+            }
+        }
+
+        private void Grid_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            DisplayText();
+        }
+
+        private void DeleteData_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                
+                   SqlCommand command = new SqlCommand("Exec DeleteBookFromDataBase @id", connection);
+                   // The ID comes from the read-only box that DisplayText fills. Before any row
+                   // has been clicked it is empty, and the procedure receives an empty string.
+                   command.Parameters.AddWithValue("@id", ID.Text);
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                    connection.Close();
+
+                // The grid is reloaded only after the delete succeeds. On failure the list stays
+                // as it was.
+                VisibleDataBase();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+                connection.Close();
+            }
+        }
+
+        private SqlCommand CreateUpdateCommand(string column, string value, string id)
+        {
+            // A column name cannot be sent as a parameter, so it goes into the command text. Every
+            // caller passes a fixed literal, and only the value and the ID are parameters.
+            SqlCommand command = new SqlCommand("UPDATE DataBook SET " + column + "=@value WHERE IDBook=@id", connection);
+            command.Parameters.AddWithValue("@value", value);
+            command.Parameters.AddWithValue("@id", id);
+            return command;
+        }
+
+        private SqlCommand CreateExecCommand(string procedure, params string[] values)
+        {
+            SqlCommand command = new SqlCommand();
+            command.Connection = connection;
+            StringBuilder text = new StringBuilder("Exec " + procedure);
+            for (int i = 0; i < values.Length; i++)
+            {
+                // The placeholders are numbered by position. For example, three values give "Exec
+                // P @p0, @p1, @p2", so the procedure receives them in the order the caller lists
+                // them.
+                text.Append(i == 0 ? " " : ", ").Append("@p" + i);
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            }
+            command.CommandText = text.ToString();
+            return command;
+        }
+
+        private void RefrashData_Click(object sender, RoutedEventArgs e)
+        {
+            
+            for (int i = 0; i < Grid.SelectedItems.Count; i++)
+            {
+                DataRowView row = Grid.SelectedItems[i] as DataRowView;
+                if (row != null)
+                {
+                    DataRow csRow = row.Row;
+
+                    // Each field is written by its own UPDATE, with no transaction around them. If
+                    // a statement fails partway, the columns before it are already saved and the
+                    // ones after it are not.
+                    SqlCommand command = CreateUpdateCommand("Nazvanie", Nazvanie.Text, csRow[0].ToString());
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("AvtorFIO", Avtor.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Seria", Seria.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Section", Section.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Izdatelstvo", Izdatelsttvo.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("ISBN", Isbn.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Artikyl", Artikyl.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Vozrast", Vozrast.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("GodIzdaniya", God.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Kol_vo_str", Str.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Pereplet", Pereplet.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Paper", Paper.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Formatk", Format.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Ves", Ves.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Pathimg", Img.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Abz1", Abz1.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Abz2", Abz2.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    command = CreateUpdateCommand("Abz3", Abz3.Text, csRow[0].ToString());
+                    command.ExecuteNonQuery();
+                    connection.Close();
+
+                    // This reloads the grid after each selected row is written, which replaces the
+                    // table that the grid is bound to.
+                    VisibleDataBase();
+
+                }
+            }
+        }
+
+
+        private void Shutdown_Click(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Shutdown();
+        }
+
+        private void LeftBack_Click(object sender, RoutedEventArgs e)
+        {
+            NavigationService.GoBack();
+        }
+
+        private void AddData_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Every field except Abz2 and Abz3 must be non-empty. The two later paragraphs may
+                // be blank and are still passed as empty strings.
+                if(Nazvanie.Text != "" && 
+                   Avtor.Text != "" &&
+                   Seria.Text != "" &&
+                   Section.Text != "" &&
+                   Izdatelsttvo.Text != "" &&
+                   Isbn.Text != "" &&
+                   Artikyl.Text != "" &&
+                   Vozrast.Text != "" &&
+                   God.Text != "" &&
+                   Str.Text != "" &&
+                   Pereplet.Text != "" &&
+                   Paper.Text != "" &&
+                   Format.Text != "" &&
+                   Ves.Text != "" &&
+                   Img.Text != "" &&
+                   Abz1.Text != "")
+                {
+                    // These arguments must keep the parameter order of InsertNewBook. Abz2 and
+                    // Abz3 are always sent, even when empty.
+                    SqlCommand command = CreateExecCommand("InsertNewBook", Nazvanie.Text,
+                                                                           Avtor.Text,
+                                                                           Seria.Text,
+                                                                           Section.Text,
+                                                                           Izdatelsttvo.Text,
+                                                                           Isbn.Text,
+                                                                           Artikyl.Text,
+                                                                           Vozrast.Text,
+                                                                           God.Text,
+                                                                           Str.Text,
+                                                                           Pereplet.Text,
+                                                                           Paper.Text,
+                                                                           Format.Text,
+                                                                           Ves.Text,
+                                                                           Img.Text,
+                                                                           Abz1.Text,
+                                                                           Abz2.Text,
+                                                                           Abz3.Text);
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                    connection.Close();
+                    VisibleDataBase();
+                }
+                else
+                {
+                    MessageBox.Show("Внесены не полные данные");
+                }
+            }
+            catch
+            {
+                MessageBox.Show("Книга уже есть в библиотеке", "Message");
+                connection.Close();
+            }
+        }
+
+        private void SearchButton_Click(object sender, RoutedEventArgs e)
+        {
+            // The search mode is kept in the button's border thickness rather than a field. Zero
+            // means the edit panel is shown, and 2 means the search panel is shown, so the panel
+            // swap depends on these exact values.
+            if(SearchButton.BorderThickness == new Thickness(0))
+            {
+                SearchButton.BorderThickness = new Thickness(2);
+                SearchButton.BorderBrush = new SolidColorBrush(Colors.Yellow);
+                DataStack.Visibility = Visibility.Hidden;
+                SearchData.Visibility = Visibility.Visible;
+               
+            }
+            else
+            {
+                SearchButton.BorderThickness = new Thickness(0);
+                SearchButton.BorderBrush = new SolidColorBrush(Colors.Transparent);
+                DataStack.Visibility = Visibility.Visible;
+                SearchData.Visibility = Visibility.Hidden;
+            }
+        }
+        private void DisplaySearch()
+        {
+            // The order must match the parameters of ChangesBookSearch. The ID box is not passed,
+            // and it has no TextChanged handler, so typing in it does not filter.
+            SqlCommand command = CreateExecCommand("ChangesBookSearch", NazvanieSearch.Text,
+                                                                   AvtorSearch.Text,
+                                                                   SeriaSearch.Text,
+                                                                   SectionSearch.Text,
+                                                                   IzdatelsttvoSearch.Text,
+                                                                   IsbnSearch.Text,
+                                                                   ArtikylSearch.Text,
+                                                                   VozrastSearch.Text,
+                                                                   GodSearch.Text,
+                                                                   StrSearch.Text,
+                                                                   PerepletSearch.Text,
+                                                                   PaperSearch.Text,
+                                                                   FormatSearch.Text,
+                                                                   VesSearch.Text,
+                                                                   ImgSearch.Text,
+                                                                   Abz1Search.Text,
+                                                                   Abz2Search.Text,
+                                                                   Abz3Search.Text);
+            // The adapter and table fields are replaced by the search result. After this, the grid
+            // shows the filtered rows until VisibleDataBase runs again.
+            adapter = new SqlDataAdapter(command);
+            Table = new DataTable();
+            connection.Open();
+            adapter.Fill(Table);
+            Grid.ItemsSource = Table.DefaultView;
+            connection.Close();
+        }
+
+        /// <summary>
+        /// This runs on every keystroke in any search box, so each character typed sends one query
+        /// to the server.
+        /// </summary>
+        private void TextChanged(object sender, RoutedEventArgs e)
+        {
+            DisplaySearch();
+        }
+    }
+}

@@ -1,0 +1,211 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Navigation;
+
+namespace Kursach
+{
+    /// <summary>
+    /// Логика взаимодействия для Table.xaml
+    /// </summary>
+    public partial class Table : Page
+    {
+        /// <summary>
+        /// One connection is shared by every query on this page; each method opens it and must
+        /// close it before another method opens it again.
+        /// </summary>
+        SqlConnection connection = new SqlConnection(@"Data Source = dbserver.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+
+        public Table()
+        {
+            InitializeComponent();
+            VisibleDataBase();
+        }
+        /// <summary>
+        /// TURN OFF APPLICATION
+        /// </summary>
+        private void Shutdown_Click(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Shutdown();
+        }
+        /// <summary>
+        /// GO BACK
+        /// </summary>
+        private void LeftBack_Click(object sender, RoutedEventArgs e)
+        {
+            NavigationService.GoBack();
+        }
+
+        SqlDataAdapter adapter;
+        DataTable Tab;
+        /// <summary>
+        /// Visible added SQL-databese in DataGrid
+        /// </summary>
+        private void VisibleDataBase()
+        {
+            // Column order matters: DisplayText and RefrashData_Click read the columns by position
+            // 0, 1 and 2.
+            SqlCommand command = new SqlCommand("SELECT * FROM BookOrder" , connection);
+            adapter = new SqlDataAdapter(command);
+            Tab = new DataTable();
+            try
+            {
+                connection.Open();
+                adapter.Fill(Tab);
+                // Rebinding to a new DataTable drops the current selection, so the text boxes keep
+                // the last values shown.
+                Grid.ItemsSource = Tab.DefaultView;
+                connection.Close();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                connection.Close();
+            }
+        }
+
+        /// <summary>
+        /// Isert of data with database in texboxes when clicked on the selected row in DataGrid
+        /// </summary>
+        private void DisplayText()
+        {
+            try
+            {
+                if (Grid.SelectedItems != null)
+                {
+                    // With several rows selected, the text boxes end up holding the last row in
+                    // the selection.
+                    for (int i = 0; i < Grid.SelectedItems.Count; i++)
+                    {
+                        System.Data.DataRowView your_Row = Grid.SelectedItems[i] as System.Data.DataRowView;
+                        if (your_Row != null)
+                        {
+                            System.Data.DataRow dr = your_Row.Row;
+                            Nazvanie.Text = dr[0].ToString();
+                            Avtor.Text = dr[1].ToString();
+                            God.Text = dr[2].ToString();
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+            }
+        }
+        /// <summary>
+        /// Update data in SQL-database
+        /// </summary>
+        private void RefrashData_Click(object sender, RoutedEventArgs e)
+        {
+            for (int i = 0; i < Grid.SelectedItems.Count; i++)
+            {
+                System.Data.DataRowView your_Row = Grid.SelectedItems[i] as System.Data.DataRowView;
+                if (your_Row != null)
+                {
+                    System.Data.DataRow dr = your_Row.Row;
+                    // Each column is matched on its old value alone, so every row sharing that
+                    // value changes too, not just the selected row.
+                    string update = "UPDATE BookOrder SET Nazvanie=@new WHERE Nazvanie=@old";
+                    string update2 = "UPDATE BookOrder SET Avtor=@new WHERE Avtor=@old";
+                    string update3 = "UPDATE BookOrder SET God=@new WHERE God=@old";
+                    SqlCommand command = new SqlCommand(update, connection);
+                    command.Parameters.AddWithValue("@new", Nazvanie.Text);
+                    command.Parameters.AddWithValue("@old", dr[0].ToString());
+                    // The three updates run one after another on one open connection with no
+                    // transaction; if one throws, the earlier ones stay applied and the connection
+                    // is left open.
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                    command = new SqlCommand(update2, connection);
+                    command.Parameters.AddWithValue("@new", Avtor.Text);
+                    command.Parameters.AddWithValue("@old", dr[1].ToString());
+                    command.ExecuteNonQuery();
+                    command = new SqlCommand(update3, connection);
+                    command.Parameters.AddWithValue("@new", God.Text);
+                    command.Parameters.AddWithValue("@old", dr[2].ToString());
+                    command.ExecuteNonQuery();
+                    connection.Close();
+                    // Reloading inside the loop rebinds the grid while SelectedItems is still
+                    // being walked.
+                    VisibleDataBase();
+                }
+            }
+        }
+        /// <summary>
+        /// Delete data in SQL-database
+        /// </summary>
+        private void DeleteData_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Every record whose title equals the text box is deleted; an empty text box
+                // matches only rows with an empty title.
+                string delete = "DELETE FROM BookOrder WHERE Nazvanie=@name";
+                SqlCommand command = new SqlCommand(delete, connection);
+                command.Parameters.AddWithValue("@name", Nazvanie.Text);
+                connection.Open();
+                command.ExecuteNonQuery();
+                connection.Close();
+                VisibleDataBase();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+                connection.Close();
+            }
+        }
+        /// <summary>
+        /// Clicked on the DataGrid
+        /// </summary>
+        private void Grid_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            DisplayText();
+        }
+        private void Display()
+        {
+            // An empty filter box gives the pattern '%%', which matches any non-null value, so
+            // empty filters leave that column unfiltered. Rows with NULL in a filtered column
+            // never match.
+            SqlCommand command = new SqlCommand("SELECT * FROM BookOrder WHERE Nazvanie like '%' + @naz + '%' and Avtor like '%' + @avt + '%' and God like '%' + @age + '%' and StatusB like '%' + @status + '%'", connection);
+            command.Parameters.AddWithValue("@naz", Naz.Text);
+            command.Parameters.AddWithValue("@avt", Avt.Text);
+            command.Parameters.AddWithValue("@age", Age.Text);
+            command.Parameters.AddWithValue("@status", Status.Text);
+            adapter = new SqlDataAdapter(command);
+            Tab = new DataTable();
+            // Unlike VisibleDataBase, no try block here, so a database error escapes the
+            // TextChanged handler.
+            connection.Open();
+            adapter.Fill(Tab);
+            Grid.ItemsSource = Tab.DefaultView;
+            connection.Close();
+        }
+
+        /// <summary>
+        /// Every keystroke in any filter box queries the database again.
+        /// </summary>
+        private void Naz_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Display();
+        }
+
+        private void Avt_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Display();
+        }
+
+        private void Age_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Display();
+        }
+        private void Status_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Display();
+        }
+    }
+}
