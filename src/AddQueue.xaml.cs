@@ -12,7 +12,7 @@ namespace Kursach
     /// </summary>
     public partial class AddQueue : Page
     {
-        SqlConnection connection = new SqlConnection("Data Source = db-server.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
         SqlDataAdapter adapter;
         DataTable Tab;
         public string _name;

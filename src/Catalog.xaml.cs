@@ -16,7 +16,7 @@ namespace Kursach
     /// </summary>
     public partial class Catalog : Page
     {
-        SqlConnection connection = new SqlConnection("Data Source = db-server.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
         SqlDataAdapter adapter;
         DataTable Tab;
 

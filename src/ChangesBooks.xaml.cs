@@ -19,7 +19,7 @@ namespace Kursach
         /// closed right after, and opening it while it is already open throws. This is why every
         /// path closes it before the next Open.
         /// </summary>
-        SqlConnection connection = new SqlConnection(@"Data Source = db-host.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
         SqlDataAdapter adapter;
         DataTable Table;
         public ChangesBooks()

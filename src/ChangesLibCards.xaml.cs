@@ -14,7 +14,7 @@ namespace Kursach
         /// One connection is shared by every query on this page. Each method opens it and closes it
         /// around a single use, so a call made while it is still open would throw.
         /// </summary>
-        SqlConnection connection = new SqlConnection(@"Data Source = sqlhost.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
         private SqlDataAdapter adapter;
         private DataTable Table;
         public ChangesLibCards()

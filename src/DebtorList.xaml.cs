@@ -14,7 +14,7 @@ namespace Kursach
         /// One connection is shared by this page's queries. Each method opens and closes it around
         /// a single use.
         /// </summary>
-        SqlConnection connection = new SqlConnection(@"Data Source = sqlhost.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
         private SqlDataAdapter adapter;
         private DataTable Table;
         public DebtorList()

@@ -57,7 +57,7 @@ namespace Kursach
             else
             {
                 //Создаем соединение с базой данных
-                SqlConnection connection = new SqlConnection("Data Source = libraryhost.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+                SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
                 SqlCommand sqlCommand = new SqlCommand();
                 
                 sqlCommand.Connection = connection;

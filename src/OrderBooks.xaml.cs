@@ -10,7 +10,7 @@ namespace Kursach
     /// </summary>
     public partial class OrderBooks : Page
     {
-        SqlConnection connection = new SqlConnection("Data Source = libraryhost.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
         SqlDataAdapter adapter;
         DataTable Tab;
         public OrderBooks()

@@ -14,7 +14,7 @@ namespace Kursach
         /// <summary>
         /// Определние подключения после запуска.
         /// </summary>
-        private SqlConnection connection = new SqlConnection("Data Source = db-host-one.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        private SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="RegLibCards"/> class.

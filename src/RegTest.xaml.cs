@@ -14,7 +14,7 @@ namespace Kursach
         /// <summary>
         /// Подключение к базе данных.
         /// </summary>
-        private SqlConnection connection = new SqlConnection("Data Source = db-host-two.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        private SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="RegistrationTest"/> class.

@@ -11,7 +11,7 @@ namespace Kursach
     /// </summary>
     public partial class Registration : Page
     {
-        SqlConnection connection = new SqlConnection("Data Source = usershost.example\\MYSQL; Initial Catalog = Users; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
         public Registration()
         {

@@ -16,7 +16,7 @@ namespace Kursach
         /// <summary>
         /// Определение подключения к базе при запуске.
         /// </summary>
-        private SqlConnection connection = new SqlConnection("Data Source = db-host-one.example\\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        private SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
         /// <summary>
         /// Определение адаптера.

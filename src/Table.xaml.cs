@@ -18,7 +18,7 @@ namespace Kursach
         /// One connection is shared by every query on this page; each method opens it and must
         /// close it before another method opens it again.
         /// </summary>
-        SqlConnection connection = new SqlConnection(@"Data Source = dbserver.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
         public Table()
         {

@@ -13,7 +13,7 @@ namespace Kursach.Books
     {
         public string _Name;
         
-        SqlConnection connection = new SqlConnection(@"Data Source = dbserver.example\SQLEXPRESS; Initial Catalog = Kursach; Integrated Security = True");
+        SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
         public Book(string Name)
         {

@@ -12,5 +12,15 @@ namespace Kursach.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=.\\SQLEXPRESS;Initial Catalog=Kursach;Integrated Security=True")]
+        public string KursachConnectionString {
+            get {
+                return ((string)(this["KursachConnectionString"]));
+            }
+        }
     }
 }
