@@ -99,6 +99,7 @@ CREATE PROCEDURE OrderNewBook
     @Nazvanie nvarchar(200), @Avtor nvarchar(200), @Fio nvarchar(200), @Number nvarchar(20),
     @Date nvarchar(10), @status nvarchar(20)
 AS
+    -- The order points at the book and the card; @Avtor and @Fio follow from them.
     SET NOCOUNT ON;
     SET XACT_ABORT ON;
     IF EXISTS (SELECT 1 FROM Debtor WHERE Nazvanie = @Nazvanie AND CardNumber = @Number)
