@@ -1,5 +1,5 @@
 -- Creates the Kursach database that every page of the program queries.
--- Run once on an empty SQL Server: sqlcmd -S .\SQLEXPRESS -i src\Kursach.sql
+-- Run once on an empty SQL Server: sqlcmd -S .\SQLEXPRESS -f 65001 -i src\Kursach.sql
 --
 -- Order statuses (OrderBook.Statys): N'Открыт' (open, as OrderBooks sends it), N'Просрочен'
 -- (overdue: open for longer than the lending period of 14 days, see UpdateOrderStatys),
