@@ -15,7 +15,7 @@ GO
 CREATE TABLE DataUsers (
     UserName nvarchar(50) NOT NULL,
     UserSurname nvarchar(50) NOT NULL,
-    UserPassword nvarchar(50) NOT NULL,
+    UserPassword nvarchar(100) NOT NULL, -- salt:hash from PasswordHash.cs, never the password
     CONSTRAINT PK_DataUsers PRIMARY KEY (UserName, UserSurname)
 );
 

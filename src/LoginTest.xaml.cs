@@ -61,24 +61,33 @@ namespace Kursach
                 SqlCommand sqlCommand = new SqlCommand();
                 
                 sqlCommand.Connection = connection;
-                connection.Open();
-                //Сравниваем введёные данные с данными из базы
-                sqlCommand.CommandText = "Select * From DataUsers Where UserName=@UserName AND UserSurname=@UserSurname AND UserPassword=@UserPassword";
-                sqlCommand.Parameters.AddWithValue("@UserName", Name.Text);
-                sqlCommand.Parameters.AddWithValue("@UserSurname", SurName.Text);
-                sqlCommand.Parameters.AddWithValue("@UserPassword", Pass.Password);
-                SqlDataReader sqlDR = sqlCommand.ExecuteReader();
-                sqlDR.Read();
-                //Если сравнение совпало, то создаём новое окно и закрываем текущее
                 try
                 {
-                    if ((string)sqlDR["UserName"] != "")
+                    connection.Open();
+                    //Находим пользователя и сравниваем введённый пароль с хешем из базы
+                    sqlCommand.CommandText = "Select * From DataUsers Where UserName=@UserName AND UserSurname=@UserSurname";
+                    sqlCommand.Parameters.AddWithValue("@UserName", Name.Text);
+                    sqlCommand.Parameters.AddWithValue("@UserSurname", SurName.Text);
+                    SqlDataReader sqlDR = sqlCommand.ExecuteReader();
+                    sqlDR.Read();
+                    //Если сравнение совпало, то создаём новое окно и закрываем текущее
+                    if (PasswordHash.Verify(Pass.Password, (string)sqlDR["UserPassword"]))
                     {
                         MainWindow mw = new MainWindow();
                         connection.Close();
                         mw.Show();
                         Close();
                     }
+                    else
+                    {
+                        connection.Close();
+                        MessageBox.Show("Такого пользователя не найденно, проверьте введённые данные");
+                    }
+                }
+                catch (SqlException ex)
+                {
+                    connection.Close();
+                    MessageBox.Show(ex.Message);
                 }
                 catch
                 {

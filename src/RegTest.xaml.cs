@@ -128,14 +128,15 @@ namespace Kursach
                     command = new SqlCommand("INSERT INTO DataUsers (UserName, UserSurname, UserPassword) VALUES (@name, @surname, @password)", this.connection);
                     command.Parameters.AddWithValue("@name", this.Name.Text);
                     command.Parameters.AddWithValue("@surname", this.SurName.Text);
-                    command.Parameters.AddWithValue("@password", this.Pass.Password);
+                    command.Parameters.AddWithValue("@password", PasswordHash.Hash(this.Pass.Password));
                     this.connection.Open();
                     command.ExecuteNonQuery();
                 }
-                catch
+                catch (Exception ex)
                 {
                     this.connection.Close();
-                    MessageBox.Show("Такой пользователь уже зарегистрирован!");
+                    // 2627: the primary key on the name and surname refused a second row.
+                    MessageBox.Show(ex is SqlException sqlEx && sqlEx.Number == 2627 ? "Такой пользователь уже зарегистрирован!" : ex.Message);
                     return;
                 }
 

@@ -52,14 +52,15 @@ namespace Kursach
                     command = new SqlCommand("INSERT INTO DataUsers (UserName, UserSurname, UserPassword) VALUES (@UserName, @UserSurname, @UserPassword)", connection);
                     command.Parameters.AddWithValue("@UserName", Name.Text);
                     command.Parameters.AddWithValue("@UserSurname", SurName.Text);
-                    command.Parameters.AddWithValue("@UserPassword", Password.Text);
+                    command.Parameters.AddWithValue("@UserPassword", PasswordHash.Hash(Password.Text));
                     connection.Open();
                     command.ExecuteNonQuery();
                 }
-                catch
+                catch (Exception ex)
                 {
                     connection.Close();
-                    MessageBox.Show("Такой пользователь уже зарегистрирован!");
+                    // 2627: the primary key on the name and surname refused a second row.
+                    MessageBox.Show(ex is SqlException sqlEx && sqlEx.Number == 2627 ? "Такой пользователь уже зарегистрирован!" : ex.Message);
                     return;
                 }
                 connection.Close();
