@@ -24,7 +24,7 @@ namespace Kursach
         }
         /// <summary>
         /// Adds the selected reader to the waiting queue for this page's book, but only after
-        /// checking that no queue row already links that surname to that title.
+        /// checking that no queue row already links that reader to that title.
         /// </summary>
         private void Reg_Click(object sender, RoutedEventArgs e)
         {
@@ -42,8 +42,10 @@ namespace Kursach
                 connection.Open();
                 command.CommandText = "Select * From QueBook join DataBook on DataBook.IDBook = QueBook.IDBookInQue"
                     + " join DataCards on DataCards.IDCards = QueBook.IDCardInQue"
-                    + " Where IDCards = (Select IDCards From DataCards Where CardSurname = @surname) And IDBook = (Select IDBook From DataBook Where Nazvanie = @book)";
+                    + " Where IDCards = (Select IDCards From DataCards Where CardName = @name And CardSurname = @surname And CardPatronymic = @patronymic) And IDBook = (Select IDBook From DataBook Where Nazvanie = @book)";
+                command.Parameters.AddWithValue("@name", fio[0]);
                 command.Parameters.AddWithValue("@surname", fio[1]);
+                command.Parameters.AddWithValue("@patronymic", fio[2]);
                 command.Parameters.AddWithValue("@book", _name ?? "");
                 sqlDataReader = command.ExecuteReader();
                 // Read() is called only to move the reader; HasRows alone decides whether the pair

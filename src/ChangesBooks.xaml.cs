@@ -129,11 +129,11 @@ namespace Kursach
             }
         }
 
-        private SqlCommand CreateUpdateCommand(string column, string value, string id)
+        private SqlCommand CreateUpdateCommand(string column, string value, string id, SqlTransaction transaction)
         {
             // A column name cannot be sent as a parameter, so it goes into the command text. Every
             // caller passes a fixed literal, and only the value and the ID are parameters.
-            SqlCommand command = new SqlCommand("UPDATE DataBook SET " + column + "=@value WHERE IDBook=@id", connection);
+            SqlCommand command = new SqlCommand("UPDATE DataBook SET " + column + "=@value WHERE IDBook=@id", connection, transaction);
             command.Parameters.AddWithValue("@value", value);
             command.Parameters.AddWithValue("@id", id);
             return command;
@@ -158,61 +158,72 @@ namespace Kursach
 
         private void RefrashData_Click(object sender, RoutedEventArgs e)
         {
-            
-            for (int i = 0; i < Grid.SelectedItems.Count; i++)
+            try
             {
-                DataRowView row = Grid.SelectedItems[i] as DataRowView;
-                if (row != null)
+                // The boxes show the last selected row (see DisplayText), so that row alone
+                // receives them.
+                if (Grid.SelectedItems.Count > 0)
                 {
-                    DataRow csRow = row.Row;
+                    DataRowView row = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as DataRowView;
+                    if (row != null)
+                    {
+                        DataRow csRow = row.Row;
 
-                    // Each field is written by its own UPDATE, with no transaction around them. If
-                    // a statement fails partway, the columns before it are already saved and the
-                    // ones after it are not.
-                    SqlCommand command = CreateUpdateCommand("Nazvanie", Nazvanie.Text, csRow[0].ToString());
-                    connection.Open();
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("AvtorFIO", Avtor.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Seria", Seria.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Section", Section.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Izdatelstvo", Izdatelsttvo.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("ISBN", Isbn.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Artikyl", Artikyl.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Vozrast", Vozrast.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("GodIzdaniya", God.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Kol_vo_str", Str.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Pereplet", Pereplet.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Paper", Paper.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Formatk", Format.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Ves", Ves.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Pathimg", Img.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Abz1", Abz1.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Abz2", Abz2.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    command = CreateUpdateCommand("Abz3", Abz3.Text, csRow[0].ToString());
-                    command.ExecuteNonQuery();
-                    connection.Close();
+                        // Each field is written by its own UPDATE inside one transaction. If a
+                        // statement fails, closing the connection in the catch rolls back the ones
+                        // before it.
+                        connection.Open();
+                        SqlTransaction transaction = connection.BeginTransaction();
+                        SqlCommand command = CreateUpdateCommand("Nazvanie", Nazvanie.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("AvtorFIO", Avtor.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Seria", Seria.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Section", Section.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Izdatelstvo", Izdatelsttvo.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("ISBN", Isbn.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Artikyl", Artikyl.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Vozrast", Vozrast.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("GodIzdaniya", God.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Kol_vo_str", Str.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Pereplet", Pereplet.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Paper", Paper.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Formatk", Format.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Ves", Ves.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Pathimg", Img.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Abz1", Abz1.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Abz2", Abz2.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        command = CreateUpdateCommand("Abz3", Abz3.Text, csRow[0].ToString(), transaction);
+                        command.ExecuteNonQuery();
+                        transaction.Commit();
+                        connection.Close();
 
-                    // This reloads the grid after each selected row is written, which replaces the
-                    // table that the grid is bound to.
-                    VisibleDataBase();
+                        // This reloads the grid after the row is written, which replaces the table
+                        // that the grid is bound to.
+                        VisibleDataBase();
 
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+                connection.Close();
             }
         }
 
@@ -280,9 +291,10 @@ namespace Kursach
                     MessageBox.Show("Внесены не полные данные");
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                MessageBox.Show("Книга уже есть в библиотеке", "Message");
+                // 2627: the unique title refused a second book of the same name.
+                MessageBox.Show(ex is SqlException sqlEx && sqlEx.Number == 2627 ? "Книга уже есть в библиотеке" : ex.Message, "Message");
                 connection.Close();
             }
         }
@@ -334,10 +346,18 @@ namespace Kursach
             // shows the filtered rows until VisibleDataBase runs again.
             adapter = new SqlDataAdapter(command);
             Table = new DataTable();
-            connection.Open();
-            adapter.Fill(Table);
-            Grid.ItemsSource = Table.DefaultView;
-            connection.Close();
+            try
+            {
+                connection.Open();
+                adapter.Fill(Table);
+                Grid.ItemsSource = Table.DefaultView;
+                connection.Close();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                connection.Close();
+            }
         }
 
         /// <summary>

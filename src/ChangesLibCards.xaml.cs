@@ -81,37 +81,48 @@ namespace Kursach
         }
 
         /// <summary>
-        /// For each selected row, four separate statements run on one open connection, and the grid
-        /// is then reloaded from the database.
+        /// The last selected row, the one DisplayText shows in the boxes, receives them: four
+        /// statements on its ID run in one transaction, and the grid is then reloaded from the
+        /// database.
         /// </summary>
         private void RefrashData_Click(object sender, RoutedEventArgs e)
         {
-            for (int i = 0; i < Grid.SelectedItems.Count; i++)
+            try
             {
-                System.Data.DataRowView selectedRow = Grid.SelectedItems[i] as System.Data.DataRowView;
-                if (selectedRow != null)
+                if (Grid.SelectedItems.Count > 0)
                 {
-                    System.Data.DataRow row = selectedRow.Row;
-                    SqlCommand command = new SqlCommand("UPDATE DataCards SET CardName=@value WHERE CardName=@old", connection);
-                    command.Parameters.AddWithValue("@value", Name.Text);
-                    command.Parameters.AddWithValue("@old", row[1].ToString());
-                    connection.Open();
-                    command.ExecuteNonQuery();
-                    command = new SqlCommand("UPDATE DataCards SET CardSurname=@value WHERE CardSurname=@old", connection);
-                    command.Parameters.AddWithValue("@value", SurName.Text);
-                    command.Parameters.AddWithValue("@old", row[2].ToString());
-                    command.ExecuteNonQuery();
-                    command = new SqlCommand("UPDATE DataCards SET CardPatronymic=@value WHERE CardPatronymic=@old", connection);
-                    command.Parameters.AddWithValue("@value", Patronumic.Text);
-                    command.Parameters.AddWithValue("@old", row[3].ToString());
-                    command.ExecuteNonQuery();
-                    command = new SqlCommand("UPDATE DataCards SET CardNumber=@value WHERE CardNumber=@old", connection);
-                    command.Parameters.AddWithValue("@value", Number.Text);
-                    command.Parameters.AddWithValue("@old", row[4].ToString());
-                    command.ExecuteNonQuery();
-                    connection.Close();
-                    VisibleDataBase();
+                    System.Data.DataRowView selectedRow = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as System.Data.DataRowView;
+                    if (selectedRow != null)
+                    {
+                        System.Data.DataRow row = selectedRow.Row;
+                        connection.Open();
+                        SqlTransaction transaction = connection.BeginTransaction();
+                        SqlCommand command = new SqlCommand("UPDATE DataCards SET CardName=@value WHERE IDCards=@id", connection, transaction);
+                        command.Parameters.AddWithValue("@value", Name.Text);
+                        command.Parameters.AddWithValue("@id", row[0].ToString());
+                        command.ExecuteNonQuery();
+                        command = new SqlCommand("UPDATE DataCards SET CardSurname=@value WHERE IDCards=@id", connection, transaction);
+                        command.Parameters.AddWithValue("@value", SurName.Text);
+                        command.Parameters.AddWithValue("@id", row[0].ToString());
+                        command.ExecuteNonQuery();
+                        command = new SqlCommand("UPDATE DataCards SET CardPatronymic=@value WHERE IDCards=@id", connection, transaction);
+                        command.Parameters.AddWithValue("@value", Patronumic.Text);
+                        command.Parameters.AddWithValue("@id", row[0].ToString());
+                        command.ExecuteNonQuery();
+                        command = new SqlCommand("UPDATE DataCards SET CardNumber=@value WHERE IDCards=@id", connection, transaction);
+                        command.Parameters.AddWithValue("@value", Number.Text);
+                        command.Parameters.AddWithValue("@id", row[0].ToString());
+                        command.ExecuteNonQuery();
+                        transaction.Commit();
+                        connection.Close();
+                        VisibleDataBase();
+                    }
                 }
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+                connection.Close();
             }
         }
 
@@ -133,6 +144,7 @@ namespace Kursach
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.Message, "Messenge");
+                connection.Close();
             }
         }
 
@@ -232,8 +244,7 @@ namespace Kursach
 
         /// <summary>
         /// All four fields are passed every time, empty ones included, and the procedure decides
-        /// how empty values filter. There is no try here, so a database error propagates out of the
-        /// TextChanged event.
+        /// how empty values filter. A database error is shown and the connection closed.
         /// </summary>
         private void DisplaySearch()
         {
@@ -244,10 +255,18 @@ namespace Kursach
             command.Parameters.AddWithValue("@number", NumberSearch.Text);
             adapter = new SqlDataAdapter(command);
             Table = new DataTable();
-            connection.Open();
-            adapter.Fill(Table);
-            Grid.ItemsSource = Table.DefaultView;
-            connection.Close();
+            try
+            {
+                connection.Open();
+                adapter.Fill(Table);
+                Grid.ItemsSource = Table.DefaultView;
+                connection.Close();
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                connection.Close();
+            }
         }
     }
 }

@@ -51,8 +51,7 @@ namespace Kursach
         }
         /// <summary>
         /// All six filter boxes are passed on every call, empty ones included. The procedure
-        /// decides how empty values filter. An exception here escapes through the TextChanged
-        /// handler.
+        /// decides how empty values filter. A failure is shown and the connection closed.
         /// </summary>
         private void Display()
         {
@@ -65,10 +64,18 @@ namespace Kursach
             command.Parameters.AddWithValue("@statys", Statys.Text);
             adapter = new SqlDataAdapter(command);
             Table = new DataTable();
-            connection.Open();
-            adapter.Fill(Table);
-            Grid.ItemsSource = Table.DefaultView;
-            connection.Close();
+            try
+            {
+                connection.Open();
+                adapter.Fill(Table);
+                Grid.ItemsSource = Table.DefaultView;
+                connection.Close();
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                connection.Close();
+            }
         }
 
         /// <summary>

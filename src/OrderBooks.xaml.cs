@@ -49,10 +49,11 @@ namespace Kursach
                         BoxNumber.Text = "Номер билета";
                         connection.Close();
                     }
-                    catch (SqlException)
+                    catch (SqlException ex)
                     {
                         connection.Close();
-                        MessageBox.Show("Книга уже находится в списке заказов!");
+                        // OrderNewBook's own message says when the book is already ordered.
+                        MessageBox.Show(ex.Message);
                     }
                 }
                 catch (System.NullReferenceException)
@@ -183,13 +184,21 @@ namespace Kursach
                 Amount.Visibility = Visibility.Visible;
                 SqlCommand sqlCommand = new SqlCommand();
                 sqlCommand.Connection = connection;
-                connection.Open();
-                sqlCommand.CommandText = "Select Amount From DataBook Where Nazvanie = @Nazvanie";
-                sqlCommand.Parameters.AddWithValue("@Nazvanie", BoxItem.SelectedItem.ToString().Remove(0, 38));
-                SqlDataReader reader = sqlCommand.ExecuteReader();
-                reader.Read();
-                Amount.Text = "[" + reader["Amount"].ToString() + "]";
-                connection.Close();
+                try
+                {
+                    connection.Open();
+                    sqlCommand.CommandText = "Select Amount From DataBook Where Nazvanie = @Nazvanie";
+                    sqlCommand.Parameters.AddWithValue("@Nazvanie", BoxItem.SelectedItem.ToString().Remove(0, 38));
+                    SqlDataReader reader = sqlCommand.ExecuteReader();
+                    reader.Read();
+                    Amount.Text = "[" + reader["Amount"].ToString() + "]";
+                    connection.Close();
+                }
+                catch (System.Exception exp)
+                {
+                    MessageBox.Show(exp.Message);
+                    connection.Close();
+                }
             }
         }
 

@@ -116,10 +116,11 @@ namespace Kursach
 
                     command.ExecuteNonQuery();
                 }
-                catch
+                catch (Exception ex)
                 {
                     this.connection.Close();
-                    MessageBox.Show("Такой билет уже зарегистрирован в системе!");
+                    // 2627: the unique number or full name refused a second card.
+                    MessageBox.Show(ex is SqlException sqlEx && sqlEx.Number == 2627 ? "Такой билет уже зарегистрирован в системе!" : ex.Message);
                     return;
                 }
 
@@ -193,11 +194,11 @@ namespace Kursach
         private void GetNumber()
         {
             SqlCommand command = new SqlCommand("SELECT TOP 1 CardNumber FROM DataCards ORDER BY IDCards DESC", this.connection);
-            this.connection.Open();
-            SqlDataReader reader = command.ExecuteReader();
-            reader.Read();
             try
             {
+                this.connection.Open();
+                SqlDataReader reader = command.ExecuteReader();
+                reader.Read();
                 if (!reader.HasRows)
                 {
                     this.Number.Text = "10001";

@@ -208,11 +208,11 @@ namespace Kursach
         private void DisplayOrderBook()
         {
             SqlCommand com = new SqlCommand("Exec PersonalReturnBook @number", this.connection);
-            com.Parameters.AddWithValue("@number", this.BoxNumber.SelectedItem.ToString().Remove(0, 38));
             this.adapter = new SqlDataAdapter(com);
             this.Tab = new DataTable();
             try
             {
+                com.Parameters.AddWithValue("@number", this.BoxNumber.SelectedItem.ToString().Remove(0, 38));
                 this.connection.Open();
                 this.adapter.Fill(this.Tab);
 

@@ -80,10 +80,18 @@ namespace Kursach
             command.Parameters.AddWithValue("@god", this.God.Text);
             this.adapter = new SqlDataAdapter(command);
             this.Table = new DataTable();
-            this.connection.Open();
-            this.adapter.Fill(this.Table);
-            this.Grid.ItemsSource = this.Table.DefaultView;
-            this.connection.Close();
+            try
+            {
+                this.connection.Open();
+                this.adapter.Fill(this.Table);
+                this.Grid.ItemsSource = this.Table.DefaultView;
+                this.connection.Close();
+            }
+            catch (Exception mes)
+            {
+                MessageBox.Show(mes.Message);
+                this.connection.Close();
+            }
         }
 
         /// <summary>

@@ -102,38 +102,53 @@ namespace Kursach
         /// </summary>
         private void RefrashData_Click(object sender, RoutedEventArgs e)
         {
-            for (int i = 0; i < Grid.SelectedItems.Count; i++)
+            try
             {
-                System.Data.DataRowView your_Row = Grid.SelectedItems[i] as System.Data.DataRowView;
-                if (your_Row != null)
+                // The text boxes show the last selected row (see DisplayText), so that row alone
+                // receives them.
+                if (Grid.SelectedItems.Count > 0)
                 {
-                    System.Data.DataRow dr = your_Row.Row;
-                    // Each column is matched on its old value alone, so every row sharing that
-                    // value changes too, not just the selected row.
-                    string update = "UPDATE BookOrder SET Nazvanie=@new WHERE Nazvanie=@old";
-                    string update2 = "UPDATE BookOrder SET Avtor=@new WHERE Avtor=@old";
-                    string update3 = "UPDATE BookOrder SET God=@new WHERE God=@old";
-                    SqlCommand command = new SqlCommand(update, connection);
-                    command.Parameters.AddWithValue("@new", Nazvanie.Text);
-                    command.Parameters.AddWithValue("@old", dr[0].ToString());
-                    // The three updates run one after another on one open connection with no
-                    // transaction; if one throws, the earlier ones stay applied and the connection
-                    // is left open.
-                    connection.Open();
-                    command.ExecuteNonQuery();
-                    command = new SqlCommand(update2, connection);
-                    command.Parameters.AddWithValue("@new", Avtor.Text);
-                    command.Parameters.AddWithValue("@old", dr[1].ToString());
-                    command.ExecuteNonQuery();
-                    command = new SqlCommand(update3, connection);
-                    command.Parameters.AddWithValue("@new", God.Text);
-                    command.Parameters.AddWithValue("@old", dr[2].ToString());
-                    command.ExecuteNonQuery();
-                    connection.Close();
-                    // Reloading inside the loop rebinds the grid while SelectedItems is still
-                    // being walked.
-                    VisibleDataBase();
+                    System.Data.DataRowView your_Row = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as System.Data.DataRowView;
+                    if (your_Row != null)
+                    {
+                        System.Data.DataRow dr = your_Row.Row;
+                        // The table has no key that the page reads, so each update matches the row
+                        // on all three of its columns, as they stand after the updates before it.
+                        string update = "UPDATE BookOrder SET Nazvanie=@new WHERE Nazvanie=@old AND Avtor=@avtor AND God=@god";
+                        string update2 = "UPDATE BookOrder SET Avtor=@new WHERE Nazvanie=@nazvanie AND Avtor=@old AND God=@god";
+                        string update3 = "UPDATE BookOrder SET God=@new WHERE Nazvanie=@nazvanie AND Avtor=@avtor AND God=@old";
+                        // The three updates run in one transaction on one open connection; if one
+                        // throws, the catch closes the connection, which rolls back the earlier ones.
+                        connection.Open();
+                        SqlTransaction transaction = connection.BeginTransaction();
+                        SqlCommand command = new SqlCommand(update, connection, transaction);
+                        command.Parameters.AddWithValue("@new", Nazvanie.Text);
+                        command.Parameters.AddWithValue("@old", dr[0].ToString());
+                        command.Parameters.AddWithValue("@avtor", dr[1].ToString());
+                        command.Parameters.AddWithValue("@god", dr[2].ToString());
+                        command.ExecuteNonQuery();
+                        command = new SqlCommand(update2, connection, transaction);
+                        command.Parameters.AddWithValue("@new", Avtor.Text);
+                        command.Parameters.AddWithValue("@old", dr[1].ToString());
+                        command.Parameters.AddWithValue("@nazvanie", Nazvanie.Text);
+                        command.Parameters.AddWithValue("@god", dr[2].ToString());
+                        command.ExecuteNonQuery();
+                        command = new SqlCommand(update3, connection, transaction);
+                        command.Parameters.AddWithValue("@new", God.Text);
+                        command.Parameters.AddWithValue("@old", dr[2].ToString());
+                        command.Parameters.AddWithValue("@nazvanie", Nazvanie.Text);
+                        command.Parameters.AddWithValue("@avtor", Avtor.Text);
+                        command.ExecuteNonQuery();
+                        transaction.Commit();
+                        connection.Close();
+                        VisibleDataBase();
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Messenge");
+                connection.Close();
             }
         }
         /// <summary>
@@ -178,12 +193,18 @@ namespace Kursach
             command.Parameters.AddWithValue("@status", Status.Text);
             adapter = new SqlDataAdapter(command);
             Tab = new DataTable();
-            // Unlike VisibleDataBase, no try block here, so a database error escapes the
-            // TextChanged handler.
-            connection.Open();
-            adapter.Fill(Tab);
-            Grid.ItemsSource = Tab.DefaultView;
-            connection.Close();
+            try
+            {
+                connection.Open();
+                adapter.Fill(Tab);
+                Grid.ItemsSource = Tab.DefaultView;
+                connection.Close();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                connection.Close();
+            }
         }
 
         /// <summary>

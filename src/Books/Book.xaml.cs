@@ -29,13 +29,12 @@ namespace Kursach.Books
                 command.Parameters.AddWithValue("@name", Name);
                 SqlDataReader reader = command.ExecuteReader();
                 // The result of Read is ignored; if no row has this title, the next field access
-                // throws, the empty catch swallows it and the page shows whatever was filled so
-                // far.
+                // throws, and the catch shows the error over whatever was filled so far.
                 reader.Read();
 
                 string Path = System.Convert.ToString(reader["Pathimg"]);
                 // Pathimg must hold an absolute URI; a relative path makes the Uri constructor
-                // throw, which skips every field below.
+                // throw, which skips every field below and shows the error.
                 ImageBook.Source = new BitmapImage(new System.Uri(Path));
                 TitleBook.Content = System.Convert.ToString(reader["Nazvanie"]);
                 Avtor.Text = System.Convert.ToString(reader["AvtorFIO"]);
@@ -69,7 +68,10 @@ namespace Kursach.Books
                     Amount.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#ADFF2F"));
                 }
             }
-            catch {  }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
             finally
             {
                 // Runs even after a failure, so the connection is always closed; the reader closes
