@@ -74,15 +74,22 @@ namespace KURSACH
                             false, 0, true, false, false);
             Worksheet Sheet1 = (Worksheet)wb1.Sheets[1];
             // Data starts on row 2 below the header. Exactly kolvo rows are read, and a
-            // non-numeric area in column B makes Int32.Parse throw.
-            for (int i = 2; i < 2 + kolvo; i++)
+            // non-numeric area in column B makes Int32.Parse throw; the workbook and Excel are
+            // closed all the same.
+            try
             {
-                Range cell_area = Sheet1.Range["B" + i.ToString(), "B" + i.ToString()];
-                Range cell_rectname = Sheet1.Range["A" + i.ToString(), "A" + i.ToString()];
-                RectList.Add(new CRect(cell_rectname.Text.ToString(), Int32.Parse(cell_area.Text) * koef));
+                for (int i = 2; i < 2 + kolvo; i++)
+                {
+                    Range cell_area = Sheet1.Range["B" + i.ToString(), "B" + i.ToString()];
+                    Range cell_rectname = Sheet1.Range["A" + i.ToString(), "A" + i.ToString()];
+                    RectList.Add(new CRect(cell_rectname.Text.ToString(), Int32.Parse(cell_area.Text) * koef));
+                }
             }
-            wb1.Close();
-            excelApp.Quit();
+            finally
+            {
+                wb1.Close();
+                excelApp.Quit();
+            }
         }
         /// <summary>
         /// Выгрузка информации о весовых связях между составными частями
@@ -107,11 +114,17 @@ namespace KURSACH
                 DistMass = new double[ActiveRectList.Count, ActiveRectList.Count];
                 // The loops run to kolvo rather than ActiveRectList.Count, so the matrix must hold
                 // at least kolvo blocks or indexing goes out of range.
-                for (int i = 0; i < kolvo; i++)
-                    for (int j = 0; j < kolvo; j++)
-                        CargoMass[i, j] = Int32.Parse(cell_mass[i + 2, j + 2].Text);
-                wb.Close();
-                excelApp.Quit();
+                try
+                {
+                    for (int i = 0; i < kolvo; i++)
+                        for (int j = 0; j < kolvo; j++)
+                            CargoMass[i, j] = Int32.Parse(cell_mass[i + 2, j + 2].Text);
+                }
+                finally
+                {
+                    wb.Close();
+                    excelApp.Quit();
+                }
             }
         }
         /// <summary>
@@ -134,7 +147,7 @@ namespace KURSACH
         {
             ActiveRectList = new List<CRect>();
             foreach (var item in RectList)
-                ActiveRectList.Add(item);
+                ActiveRectList.Add(new CRect(item.Name, item.S));
         }
         /// <summary>
         /// Вычисление функции со всеми связями весовых категорий и расступояний между прямоугольниками
@@ -260,10 +273,9 @@ namespace KURSACH
                 if (ActiveRectList[i].Y + ActiveRectList[i].Height > max_y)
                     max_y = ActiveRectList[i].Y + ActiveRectList[i].Height;
             }
-            // The flag is true when the spread of the blocks is wider or taller than br. True
-            // therefore means the blocks do not fit. The check looks at spread only, not at an
-            // offset from the origin.
-            inBR = (max_x - min_x > br.Width || max_y - min_y > br.Height) ? true : false;
+            // The flag is true when the spread of the blocks fits within br's width and height.
+            // The check looks at spread only, not at an offset from the origin.
+            inBR = (max_x - min_x > br.Width || max_y - min_y > br.Height) ? false : true;
         }
         /// <summary>
         /// Реализация кроссинговера
@@ -318,10 +330,8 @@ namespace KURSACH
                 xx = greys_code.Grey2Bin(xx);
                 double length = getIntervals(0, br.Width, 256);
                 // The decoded step index is mapped to the centre of its cell. With a width of 512,
-                // one step is 2, so index 10 gives 10*2+1 = 21. The result is cast to byte, so any
-                // position of 256 or more wraps around.
-                xx = (byte)(xx * length + length / 2);
-                ActiveRectList[j].X = xx;
+                // one step is 2, so index 10 gives 10*2+1 = 21.
+                ActiveRectList[j].X = (float)(xx * length + length / 2);
 
                 list = new List<char>();
                 for (int i = chromosomes[j].Length / 3; i < chromosomes[j].Length / 3 * 2; i++)
@@ -329,8 +339,7 @@ namespace KURSACH
                 xx = Convert.ToByte(new string(list.ToArray()), 2);
                 xx = greys_code.Grey2Bin(xx);
                 length = getIntervals(0, br.Height, 256);
-                xx = (byte)(xx * length + length / 2);
-                ActiveRectList[j].Y = xx;
+                ActiveRectList[j].Y = (float)(xx * length + length / 2);
 
                 list = new List<char>();
                 for (int i = chromosomes[j].Length / 3 * 2; i < chromosomes[j].Length; i++)
@@ -453,20 +462,20 @@ namespace KURSACH
             double length;
             //Преобразование Х
             length = getIntervals(0, br.Width, 8 * 32);
-            // With 256 steps across the width, X is quantised to one byte. X equal to br.Width
-            // gives 256, which the byte cast turns into 0.
-            byte xx = (byte)(Math.Round(cr.X / length, 0));
+            // With 256 steps across the width, X is quantised to one byte: rounded down to the
+            // step that holds it, whose centre Get_object gives back. X equal to br.Width gives
+            // 256, which the byte cast turns into 0.
+            byte xx = (byte)Math.Floor(cr.X / length);
             a.Xbit = xx;
             //Преобразование Y
             length = getIntervals(0, br.Height, 8 * 32);
-            byte yy = (byte)(Math.Round(cr.Y / length, 0));
+            byte yy = (byte)Math.Floor(cr.Y / length);
             a.Ybit = yy;
             //Преобразование Формата прямоугольника
             length = getIntervals(0.7, 1.3, 8 * 32);
-            // The ratio is divided by the step without first subtracting 0.7, so this encoding
-            // does not follow the offset used by Get_object when decoding. The result is cast to
-            // byte.
-            byte rr = (byte)(Math.Round((float)cr.Rect_ratio / length, 0));
+            // The ratio is shifted by 0.7 before it is divided by the step, the offset Get_object
+            // adds back when decoding.
+            byte rr = (byte)Math.Floor(((float)cr.Rect_ratio - 0.7) / length);
             a.RRbit = rr;
             return a;
         }
@@ -476,13 +485,13 @@ namespace KURSACH
         public void get_chromosomes()
         {
             chromosomes = new string[ActiveRectList.Count];
+            chromosomesResult = "";
             for (int i = 0; i < ActiveRectList.Count; i++)
             {
                 chromosomes[i] += get_bit_info(bitsInfo[i].Xbit);
                 chromosomes[i] += get_bit_info(bitsInfo[i].Ybit);
                 chromosomes[i] += get_bit_info(bitsInfo[i].RRbit);
-                // chromosomesResult is appended to and never reset here, so calling this a second
-                // time makes the combined string longer.
+                // chromosomesResult is emptied above, so it holds this call's chromosomes alone.
                 chromosomesResult += chromosomes[i];
             }
         }

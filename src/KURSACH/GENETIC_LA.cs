@@ -167,13 +167,19 @@ namespace KURSACH
             Excel.Worksheet rect_worksheet = (Excel.Worksheet)sample.Sheets[1];
             // Rows 2..kolvo+1 are read. Column A holds the name and column B the area, which is
             // scaled by koef.
-            for (int i = 2; i < 2 + kolvo ; i++)
+            try
             {
-                Excel.Range x = rect_worksheet.Range["B" + i, "B" + i], y = rect_worksheet.Range["A" + i, "A" + i];
-                RectList.Add(new CRect(y.Text.ToString(), Int32.Parse(x.Text) * koef));
+                for (int i = 2; i < 2 + kolvo ; i++)
+                {
+                    Excel.Range x = rect_worksheet.Range["B" + i, "B" + i], y = rect_worksheet.Range["A" + i, "A" + i];
+                    RectList.Add(new CRect(y.Text.ToString(), Int32.Parse(x.Text) * koef));
+                }
             }
-            sample.Close();
-            excelapp.Quit();
+            finally
+            {
+                sample.Close();
+                excelapp.Quit();
+            }
             
         }
 
@@ -192,18 +198,24 @@ namespace KURSACH
             // cargo_parser.
             CargoMass = new int[ActiveRectList.Count, ActiveRectList.Count];
             DistMass = new double[ActiveRectList.Count, ActiveRectList.Count];
-            for (int i = 0; i < kolvo; i++)
+            try
             {
-                for (int j = 0; j < kolvo; j++)
+                for (int i = 0; i < kolvo; i++)
                 {
-                    // The indexes are offset by 2 because Excel ranges are 1-based, and the first
-                    // row and column of the sheet are skipped.
-                    CargoMass[i, j] = Int32.Parse(x[i+2,j+2].Text.ToString());
+                    for (int j = 0; j < kolvo; j++)
+                    {
+                        // The indexes are offset by 2 because Excel ranges are 1-based, and the first
+                        // row and column of the sheet are skipped.
+                        CargoMass[i, j] = Int32.Parse(x[i+2,j+2].Text.ToString());
 
+                    }
                 }
             }
-            sample.Close();
-            excelapp.Quit();
+            finally
+            {
+                sample.Close();
+                excelapp.Quit();
+            }
         }
         public void FULL_PARS()
         {
@@ -215,12 +227,12 @@ namespace KURSACH
         }
         public void To_Active()
         {
-            // The list holds the same CRect objects as RectList, so changes to an active rectangle
-            // are also seen through RectList.
+            // Each active rectangle is a new CRect with the name and area of one in RectList, so
+            // moving or reshaping it leaves RectList as it was read.
             ActiveRectList = new List<CRect>();
             foreach(CRect cr in RectList)
             {
-                ActiveRectList.Add(cr);
+                ActiveRectList.Add(new CRect(cr.Name, cr.S));
             }
         }
 
@@ -368,8 +380,7 @@ namespace KURSACH
                 // The site width is cut into 256 steps and the gene picks the centre of one step.
                 // For example, width 512 gives interval 2, and gene 10 gives X = 10 * 2 + 1 = 21.
                 interval = getIntervals(0, br.Width, 256);
-                buf_chrom = (byte)(buf_chrom * interval + interval/2);
-                ActiveRectList[i].X = buf_chrom;
+                ActiveRectList[i].X = (float)(buf_chrom * interval + interval / 2);
 
                 buf = new List<char>();
                 for (int j = chromosomes[i].Length / 3; j < (chromosomes[i].Length / 3) * 2; j++)
@@ -379,8 +390,7 @@ namespace KURSACH
                 buf_chrom = Convert.ToByte(new String(buf.ToArray()), 2);
                 buf_chrom = greys_code.Grey2Bin(buf_chrom);
                 interval = getIntervals(0, br.Height, 256);
-                buf_chrom = (byte)(buf_chrom * interval + interval / 2);
-                ActiveRectList[i].Y = buf_chrom;
+                ActiveRectList[i].Y = (float)(buf_chrom * interval + interval / 2);
 
                 buf = new List<char>();
                 for (int j = chromosomes[i].Length / 3 * 2; j < chromosomes[i].Length; j++)
@@ -483,21 +493,22 @@ namespace KURSACH
             get_chromosomes();
         }
         /// <summary>
-        /// Inverse of the Get_object decoding. A coordinate is divided by its step and rounded to
-        /// the nearest gene index, and the ratio is shifted by 0.7 first.
+        /// Inverse of the Get_object decoding. A value is divided by its step and rounded down to
+        /// the gene whose step holds it, the one whose centre Get_object gives back; the ratio is
+        /// shifted by 0.7 first.
         /// </summary>
         public bitInfo get_byte_info(CRect cr)
         {
             double interval = getIntervals(0, br.Width, 256);
 
-            byte Xbit = (byte)Math.Round((cr.X / interval), 0);
+            byte Xbit = (byte)Math.Floor(cr.X / interval);
 
             interval = getIntervals(0, br.Height, 256);
-            byte Ybit = (byte)Math.Round((cr.Y / interval), 0);
+            byte Ybit = (byte)Math.Floor(cr.Y / interval);
 
             interval = getIntervals(0.7, 1.3, 256);
 
-            byte RRbit = (byte)Math.Round((((float)cr.Rect_ratio - 0.7)/interval),0);
+            byte RRbit = (byte)Math.Floor(((float)cr.Rect_ratio - 0.7) / interval);
             bitInfo bi;
             bi.Xbit = Xbit;
             bi.Ybit = Ybit;
@@ -510,6 +521,7 @@ namespace KURSACH
         public void get_chromosomes()
         {
             chromosomes = new string[ActiveRectList.Count];
+            chromosomesResult = "";
             for (int i = 0; i < ActiveRectList.Count; i++)
             {
                 chromosomes[i] +=get_bit_info(bitsInfo[i].Xbit);
@@ -578,9 +590,9 @@ namespace KURSACH
 
             }
             if ((Xmax - Xmin <= br.Width) && (Ymax - Ymin <= br.Height))
-                inBR = false;
-             else
                 inBR = true;
+             else
+                inBR = false;
                
         }
         #endregion
