@@ -81,9 +81,8 @@ namespace Kursach
         }
 
         /// <summary>
-        /// The last selected row, the one DisplayText shows in the boxes, receives them: four
-        /// statements on its ID run in one transaction, and the grid is then reloaded from the
-        /// database.
+        /// The last selected row, the one DisplayText shows in the boxes, receives them in one
+        /// statement on its ID, and the grid is then reloaded from the database.
         /// </summary>
         private void RefrashData_Click(object sender, RoutedEventArgs e)
         {
@@ -95,25 +94,14 @@ namespace Kursach
                     if (selectedRow != null)
                     {
                         System.Data.DataRow row = selectedRow.Row;
+                        SqlCommand command = new SqlCommand("UPDATE DataCards SET CardName=@name, CardSurname=@surname, CardPatronymic=@patronymic, CardNumber=@number WHERE IDCards=@id", connection);
+                        command.Parameters.AddWithValue("@name", Name.Text);
+                        command.Parameters.AddWithValue("@surname", SurName.Text);
+                        command.Parameters.AddWithValue("@patronymic", Patronumic.Text);
+                        command.Parameters.AddWithValue("@number", Number.Text);
+                        command.Parameters.AddWithValue("@id", row[0].ToString());
                         connection.Open();
-                        SqlTransaction transaction = connection.BeginTransaction();
-                        SqlCommand command = new SqlCommand("UPDATE DataCards SET CardName=@value WHERE IDCards=@id", connection, transaction);
-                        command.Parameters.AddWithValue("@value", Name.Text);
-                        command.Parameters.AddWithValue("@id", row[0].ToString());
                         command.ExecuteNonQuery();
-                        command = new SqlCommand("UPDATE DataCards SET CardSurname=@value WHERE IDCards=@id", connection, transaction);
-                        command.Parameters.AddWithValue("@value", SurName.Text);
-                        command.Parameters.AddWithValue("@id", row[0].ToString());
-                        command.ExecuteNonQuery();
-                        command = new SqlCommand("UPDATE DataCards SET CardPatronymic=@value WHERE IDCards=@id", connection, transaction);
-                        command.Parameters.AddWithValue("@value", Patronumic.Text);
-                        command.Parameters.AddWithValue("@id", row[0].ToString());
-                        command.ExecuteNonQuery();
-                        command = new SqlCommand("UPDATE DataCards SET CardNumber=@value WHERE IDCards=@id", connection, transaction);
-                        command.Parameters.AddWithValue("@value", Number.Text);
-                        command.Parameters.AddWithValue("@id", row[0].ToString());
-                        command.ExecuteNonQuery();
-                        transaction.Commit();
                         connection.Close();
                         VisibleDataBase();
                     }

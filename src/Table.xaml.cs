@@ -112,34 +112,18 @@ namespace Kursach
                     if (your_Row != null)
                     {
                         System.Data.DataRow dr = your_Row.Row;
-                        // The table has no key that the page reads, so each update matches the row
-                        // on all three of its columns, as they stand after the updates before it.
-                        string update = "UPDATE BookOrder SET Nazvanie=@new WHERE Nazvanie=@old AND Avtor=@avtor AND God=@god";
-                        string update2 = "UPDATE BookOrder SET Avtor=@new WHERE Nazvanie=@nazvanie AND Avtor=@old AND God=@god";
-                        string update3 = "UPDATE BookOrder SET God=@new WHERE Nazvanie=@nazvanie AND Avtor=@avtor AND God=@old";
-                        // The three updates run in one transaction on one open connection; if one
-                        // throws, the catch closes the connection, which rolls back the earlier ones.
-                        connection.Open();
-                        SqlTransaction transaction = connection.BeginTransaction();
-                        SqlCommand command = new SqlCommand(update, connection, transaction);
-                        command.Parameters.AddWithValue("@new", Nazvanie.Text);
-                        command.Parameters.AddWithValue("@old", dr[0].ToString());
-                        command.Parameters.AddWithValue("@avtor", dr[1].ToString());
-                        command.Parameters.AddWithValue("@god", dr[2].ToString());
-                        command.ExecuteNonQuery();
-                        command = new SqlCommand(update2, connection, transaction);
-                        command.Parameters.AddWithValue("@new", Avtor.Text);
-                        command.Parameters.AddWithValue("@old", dr[1].ToString());
-                        command.Parameters.AddWithValue("@nazvanie", Nazvanie.Text);
-                        command.Parameters.AddWithValue("@god", dr[2].ToString());
-                        command.ExecuteNonQuery();
-                        command = new SqlCommand(update3, connection, transaction);
-                        command.Parameters.AddWithValue("@new", God.Text);
-                        command.Parameters.AddWithValue("@old", dr[2].ToString());
+                        // The table has no key that the page reads, so the row is matched on all
+                        // three of its old values, and one statement writes the new ones.
+                        string update = "UPDATE BookOrder SET Nazvanie=@nazvanie, Avtor=@avtor, God=@god WHERE Nazvanie=@oldNazvanie AND Avtor=@oldAvtor AND God=@oldGod";
+                        SqlCommand command = new SqlCommand(update, connection);
                         command.Parameters.AddWithValue("@nazvanie", Nazvanie.Text);
                         command.Parameters.AddWithValue("@avtor", Avtor.Text);
+                        command.Parameters.AddWithValue("@god", God.Text);
+                        command.Parameters.AddWithValue("@oldNazvanie", dr[0].ToString());
+                        command.Parameters.AddWithValue("@oldAvtor", dr[1].ToString());
+                        command.Parameters.AddWithValue("@oldGod", dr[2].ToString());
+                        connection.Open();
                         command.ExecuteNonQuery();
-                        transaction.Commit();
                         connection.Close();
                         VisibleDataBase();
                     }
