@@ -7,7 +7,7 @@ namespace Kursach
     using System.Windows.Input;
 
     /// <summary>
-    /// Логика взаимодействия для RegLibCard.xaml
+    /// Логика взаимодействия для RegLibCards.xaml
     /// </summary>
     public partial class RegLibCards : Page
     {
