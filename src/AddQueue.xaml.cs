@@ -31,7 +31,6 @@ namespace Kursach
             try
             {
                 SqlCommand command = new SqlCommand();
-                SqlDataReader sqlDataReader;
                 // Remove(0, 38) drops the leading type text that ComboBoxItem.ToString() puts
                 // before the content, leaving "name surname patronymic"; Split(' ') then expects
                 // exactly three parts, so a name containing a space shifts the fields and a name
@@ -47,7 +46,7 @@ namespace Kursach
                 command.Parameters.AddWithValue("@surname", fio[1]);
                 command.Parameters.AddWithValue("@patronymic", fio[2]);
                 command.Parameters.AddWithValue("@book", _name ?? "");
-                sqlDataReader = command.ExecuteReader();
+                SqlDataReader sqlDataReader = command.ExecuteReader();
                 // Read() is called only to move the reader; HasRows alone decides whether the pair
                 // is already queued.
                 sqlDataReader.Read();

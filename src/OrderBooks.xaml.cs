@@ -26,14 +26,13 @@ namespace Kursach
 
         private void Reg_Click(object sender, RoutedEventArgs e) //Событие добавления заказа
         {
-            if (System.Convert.ToInt32(Amount.Text.ToString().Trim('[', ']')) != 0)
+            if (System.Convert.ToInt32(Amount.Text.Trim('[', ']')) != 0)
             {
                 try
                 {
-                    SqlCommand command = new SqlCommand();
                     try
                     {
-                        command = new SqlCommand("Exec OrderNewBook @Nazvanie, @Avtor, @Fio, @Number, @Date, 'Открыт'", connection);
+                        SqlCommand command = new SqlCommand("Exec OrderNewBook @Nazvanie, @Avtor, @Fio, @Number, @Date, 'Открыт'", connection);
                         command.Parameters.AddWithValue("@Nazvanie", BoxItem.SelectedItem.ToString().Remove(0, 38));
                         command.Parameters.AddWithValue("@Avtor", BoxAvtor.SelectedItem.ToString().Remove(0, 38));
                         command.Parameters.AddWithValue("@Fio", BoxFio.SelectedItem.ToString().Remove(0, 38));

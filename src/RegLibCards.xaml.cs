@@ -105,9 +105,7 @@ namespace Kursach
 
                 try
                 {
-                    SqlCommand command = new SqlCommand();
-
-                    command = new SqlCommand("Exec InsertNewLibCard @name, @surname, @patronymic, @number", this.connection);
+                    SqlCommand command = new SqlCommand("Exec InsertNewLibCard @name, @surname, @patronymic, @number", this.connection);
                     command.Parameters.AddWithValue("@name", this.Name.Text);
                     command.Parameters.AddWithValue("@surname", this.SurName.Text);
                     command.Parameters.AddWithValue("@patronymic", this.Patronymic.Text);

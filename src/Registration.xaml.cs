@@ -46,10 +46,9 @@ namespace Kursach
                 if (!char.IsUpper(SurName.Text[0])) throw new Exception("Ошибка! Фамилия с маленькой буквы!");
                 if (Password.Text == "Пароль" || Password.Text == "") throw new Exception("Введите пароль!");
 
-                SqlCommand command = new SqlCommand();
                 try
                 {
-                    command = new SqlCommand("INSERT INTO DataUsers (UserName, UserSurname, UserPassword) VALUES (@UserName, @UserSurname, @UserPassword)", connection);
+                    SqlCommand command = new SqlCommand("INSERT INTO DataUsers (UserName, UserSurname, UserPassword) VALUES (@UserName, @UserSurname, @UserPassword)", connection);
                     command.Parameters.AddWithValue("@UserName", Name.Text);
                     command.Parameters.AddWithValue("@UserSurname", SurName.Text);
                     command.Parameters.AddWithValue("@UserPassword", PasswordHash.Hash(Password.Text));

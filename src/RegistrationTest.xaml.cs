@@ -121,11 +121,9 @@ namespace Kursach
                 }
 
                 // Добавление пользователя в базу
-                SqlCommand command = new SqlCommand();
-
                 try
                 {
-                    command = new SqlCommand("INSERT INTO DataUsers (UserName, UserSurname, UserPassword) VALUES (@name, @surname, @password)", this.connection);
+                    SqlCommand command = new SqlCommand("INSERT INTO DataUsers (UserName, UserSurname, UserPassword) VALUES (@name, @surname, @password)", this.connection);
                     command.Parameters.AddWithValue("@name", this.Name.Text);
                     command.Parameters.AddWithValue("@surname", this.SurName.Text);
                     command.Parameters.AddWithValue("@password", PasswordHash.Hash(this.Pass.Password));

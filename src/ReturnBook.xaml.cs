@@ -239,12 +239,11 @@ namespace Kursach
         {
             try
             {
-                SqlCommand command = new SqlCommand();
-                command = new SqlCommand("Exec InsertNewReturnBook @fio, @number, @nazv, @avtor, @date", this.connection);
+                SqlCommand command = new SqlCommand("Exec InsertNewReturnBook @fio, @number, @nazv, @avtor, @date", this.connection);
                 command.Parameters.AddWithValue("@fio", this.BoxFio.SelectedItem.ToString().Remove(0, 38));
                 command.Parameters.AddWithValue("@number", this.BoxNumber.SelectedItem.ToString().Remove(0, 38));
-                command.Parameters.AddWithValue("@nazv", (object)this.nazv ?? string.Empty);
-                command.Parameters.AddWithValue("@avtor", (object)this.avtor ?? string.Empty);
+                command.Parameters.AddWithValue("@nazv", this.nazv ?? string.Empty);
+                command.Parameters.AddWithValue("@avtor", this.avtor ?? string.Empty);
                 command.Parameters.AddWithValue("@date", DateTime.Now.ToString("d"));
                 this.connection.Open();
                 command.ExecuteNonQuery();

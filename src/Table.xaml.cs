@@ -114,8 +114,7 @@ namespace Kursach
                         System.Data.DataRow dr = your_Row.Row;
                         // The table has no key that the page reads, so the row is matched on all
                         // three of its old values, and one statement writes the new ones.
-                        string update = "UPDATE BookOrder SET Nazvanie=@nazvanie, Avtor=@avtor, God=@god WHERE Nazvanie=@oldNazvanie AND Avtor=@oldAvtor AND God=@oldGod";
-                        SqlCommand command = new SqlCommand(update, connection);
+                        SqlCommand command = new SqlCommand("UPDATE BookOrder SET Nazvanie=@nazvanie, Avtor=@avtor, God=@god WHERE Nazvanie=@oldNazvanie AND Avtor=@oldAvtor AND God=@oldGod", connection);
                         command.Parameters.AddWithValue("@nazvanie", Nazvanie.Text);
                         command.Parameters.AddWithValue("@avtor", Avtor.Text);
                         command.Parameters.AddWithValue("@god", God.Text);
@@ -144,8 +143,7 @@ namespace Kursach
             {
                 // Every record whose title equals the text box is deleted; an empty text box
                 // matches only rows with an empty title.
-                string delete = "DELETE FROM BookOrder WHERE Nazvanie=@name";
-                SqlCommand command = new SqlCommand(delete, connection);
+                SqlCommand command = new SqlCommand("DELETE FROM BookOrder WHERE Nazvanie=@name", connection);
                 command.Parameters.AddWithValue("@name", Nazvanie.Text);
                 connection.Open();
                 command.ExecuteNonQuery();

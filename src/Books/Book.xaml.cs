@@ -32,10 +32,9 @@ namespace Kursach.Books
                 // throws, and the catch shows the error over whatever was filled so far.
                 reader.Read();
 
-                string Path = System.Convert.ToString(reader["Pathimg"]);
                 // Pathimg must hold an absolute URI; a relative path makes the Uri constructor
                 // throw, which skips every field below and shows the error.
-                ImageBook.Source = new BitmapImage(new System.Uri(Path));
+                ImageBook.Source = new BitmapImage(new System.Uri(System.Convert.ToString(reader["Pathimg"])));
                 TitleBook.Content = System.Convert.ToString(reader["Nazvanie"]);
                 Avtor.Text = System.Convert.ToString(reader["AvtorFIO"]);
                 Seria.Text = System.Convert.ToString(reader["Seria"]);
