@@ -55,18 +55,18 @@ namespace Kursach
                     // The open reader holds the connection, so it is closed before the insert
                     // command can run on the same connection.
                     connection.Close();
-                    SqlCommand command1 = new SqlCommand();
-                    command1.Connection = connection;
+                    SqlCommand insertCommand = new SqlCommand();
+                    insertCommand.Connection = connection;
                     connection.Open();
-                    command1.CommandText = "Exec InsertNewQue @name, @surname, @patronymic, @number, @book ";
-                    command1.Parameters.AddWithValue("@name", fio[0]);
-                    command1.Parameters.AddWithValue("@surname", fio[1]);
-                    command1.Parameters.AddWithValue("@patronymic", fio[2]);
+                    insertCommand.CommandText = "Exec InsertNewQue @name, @surname, @patronymic, @number, @book ";
+                    insertCommand.Parameters.AddWithValue("@name", fio[0]);
+                    insertCommand.Parameters.AddWithValue("@surname", fio[1]);
+                    insertCommand.Parameters.AddWithValue("@patronymic", fio[2]);
                     // BoxNumber must have a selected item here; text set by
                     // BoxFio_SelectionChanged alone leaves SelectedItem null and throws.
-                    command1.Parameters.AddWithValue("@number", BoxNumber.SelectedItem.ToString().Remove(0, 38));
-                    command1.Parameters.AddWithValue("@book", _name ?? "");
-                    command1.ExecuteReader();
+                    insertCommand.Parameters.AddWithValue("@number", BoxNumber.SelectedItem.ToString().Remove(0, 38));
+                    insertCommand.Parameters.AddWithValue("@book", _name ?? "");
+                    insertCommand.ExecuteReader();
                     connection.Close();
                     MessageBox.Show("Читатель добавлен в очередь!");
                 }

@@ -33,11 +33,11 @@ namespace Kursach
             SqlCommand command = new SqlCommand("SELECT Nazvanie, Pathimg, AvtorFIO FROM DataBook", connection);
             adapter = new SqlDataAdapter(command);
             Tab = new DataTable();
-            // count is the row index; even rows go in the left column, odd rows in the right.
-            int count = 0;
-            // count2 is the 1-based column within a row, matching the SELECT order: 1 title, 2
-            // image path, 3 author.
-            int count2 = 0;
+            // Even rows go in the left column, odd rows in the right.
+            int rowIndex = 0;
+            // cellNumber counts the cells of a row from 1, in the SELECT order: 1 title, 2 image
+            // path, 3 author.
+            int cellNumber = 0;
             try
             {
                 connection.Open();
@@ -48,19 +48,19 @@ namespace Kursach
                     
                     ImageBrush image = new ImageBrush();
                     Button button = new Button();
-                    Label label = new Label(),
-                        label1 = new Label();
+                    Label titleLabel = new Label(),
+                        authorLabel = new Label();
                     button.Height = 300;
                     button.Style = style;
                     foreach (var cell in row.ItemArray)
                     {
-                        count2++;
+                        cellNumber++;
                         // The right-hand entries use negative top margins (-430, -90, -35) to pull
                         // them up beside the previous left entry, so the order in which children
-                        // are added must stay button, label, label1.
-                        if (count % 2 == 0)
+                        // are added must stay button, titleLabel, authorLabel.
+                        if (rowIndex % 2 == 0)
                         {
-                            if (count2 == 1)
+                            if (cellNumber == 1)
                             {
                                 button.Margin = new Thickness(60, 40, 460, 0);
                                 // The lambda captures cell, which is the foreach variable, and the
@@ -70,16 +70,16 @@ namespace Kursach
                                  {
                                      NavigationService.Navigate(new Books.Book(cell.ToString()));
                                  };                                
-                                label.Content = cell.ToString();
-                                label.Margin = new Thickness(15, 0, 400, 0);
-                                label.VerticalContentAlignment = VerticalAlignment.Center;
-                                label.HorizontalContentAlignment = HorizontalAlignment.Center;
-                                label.FontSize = 20;
-                                label.FontWeight = FontWeights.Light;
-                                label.FontFamily = new FontFamily("Arial");
-                                label.Height = 40;
+                                titleLabel.Content = cell.ToString();
+                                titleLabel.Margin = new Thickness(15, 0, 400, 0);
+                                titleLabel.VerticalContentAlignment = VerticalAlignment.Center;
+                                titleLabel.HorizontalContentAlignment = HorizontalAlignment.Center;
+                                titleLabel.FontSize = 20;
+                                titleLabel.FontWeight = FontWeights.Light;
+                                titleLabel.FontFamily = new FontFamily("Arial");
+                                titleLabel.Height = 40;
                             }
-                            else if(count2 == 2)
+                            else if(cellNumber == 2)
                             {
                                 // Pathimg must be an absolute URI; a relative or malformed path
                                 // throws and the catch stops all remaining covers from loading.
@@ -88,61 +88,61 @@ namespace Kursach
                             }
                             else
                             {
-                                label1.Content = cell.ToString();
-                                label1.Margin = new Thickness(15, -10, 400, 0);
-                                label1.VerticalContentAlignment = VerticalAlignment.Center;
-                                label1.HorizontalContentAlignment = HorizontalAlignment.Center;
-                                label1.FontSize = 20;
-                                label1.FontWeight = FontWeights.Thin;
-                                label1.FontFamily = new FontFamily("Arial");
-                                label1.Height = 35;
-                                label1.Foreground = new SolidColorBrush(Colors.White);
+                                authorLabel.Content = cell.ToString();
+                                authorLabel.Margin = new Thickness(15, -10, 400, 0);
+                                authorLabel.VerticalContentAlignment = VerticalAlignment.Center;
+                                authorLabel.HorizontalContentAlignment = HorizontalAlignment.Center;
+                                authorLabel.FontSize = 20;
+                                authorLabel.FontWeight = FontWeights.Thin;
+                                authorLabel.FontFamily = new FontFamily("Arial");
+                                authorLabel.Height = 35;
+                                authorLabel.Foreground = new SolidColorBrush(Colors.White);
                             }
                         }
                         else
                         {
-                            if (count2 == 1)
+                            if (cellNumber == 1)
                             {
                                 button.Margin = new Thickness(460, -430, 60, 0);
                                 button.Click += (o, e) =>
                                 {
                                     NavigationService.Navigate(new Books.Book(cell.ToString()));
                                 };
-                                label.Content = cell.ToString();
-                                label.Margin = new Thickness(400, -90, 15, 0);
-                                label.VerticalContentAlignment = VerticalAlignment.Center;
-                                label.HorizontalContentAlignment = HorizontalAlignment.Center;
-                                label.FontSize = 20;
-                                label.FontWeight = FontWeights.Light;
-                                label.FontFamily = new FontFamily("Arial");
-                                label.Height = 40;
+                                titleLabel.Content = cell.ToString();
+                                titleLabel.Margin = new Thickness(400, -90, 15, 0);
+                                titleLabel.VerticalContentAlignment = VerticalAlignment.Center;
+                                titleLabel.HorizontalContentAlignment = HorizontalAlignment.Center;
+                                titleLabel.FontSize = 20;
+                                titleLabel.FontWeight = FontWeights.Light;
+                                titleLabel.FontFamily = new FontFamily("Arial");
+                                titleLabel.Height = 40;
                             }
-                            else if (count2 == 2)
+                            else if (cellNumber == 2)
                             {
                                 image.ImageSource = new BitmapImage(new Uri(cell.ToString()));
                                 button.Background = image;
                             }
                             else
                             {
-                                label1.Content = cell.ToString();
-                                label1.Margin = new Thickness(400,-35,15,0);
-                                label1.VerticalContentAlignment = VerticalAlignment.Center;
-                                label1.HorizontalContentAlignment = HorizontalAlignment.Center;
-                                label1.FontSize = 20;
-                                label1.FontWeight = FontWeights.Thin;
-                                label1.FontFamily = new FontFamily("Arial");
-                                label1.Height = 35;
-                                label1.Foreground = new SolidColorBrush(Colors.White);
+                                authorLabel.Content = cell.ToString();
+                                authorLabel.Margin = new Thickness(400,-35,15,0);
+                                authorLabel.VerticalContentAlignment = VerticalAlignment.Center;
+                                authorLabel.HorizontalContentAlignment = HorizontalAlignment.Center;
+                                authorLabel.FontSize = 20;
+                                authorLabel.FontWeight = FontWeights.Thin;
+                                authorLabel.FontFamily = new FontFamily("Arial");
+                                authorLabel.Height = 35;
+                                authorLabel.Foreground = new SolidColorBrush(Colors.White);
                             }
                         }
                     }
-                    // Resetting count2 for each row keeps the column numbering from 1 to 3.
-                    count2 = 0;
-                    count++;
+                    // Resetting cellNumber for each row keeps the numbering from 1 to 3.
+                    cellNumber = 0;
+                    rowIndex++;
                     
                     Stack.Children.Add(button);
-                    Stack.Children.Add(label);
-                    Stack.Children.Add(label1);
+                    Stack.Children.Add(titleLabel);
+                    Stack.Children.Add(authorLabel);
                 }
                 connection.Close();
             }

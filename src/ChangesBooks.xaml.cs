@@ -63,33 +63,33 @@ namespace Kursach
                     // selected the last one in SelectedItems is what stays shown.
                     for (int i = 0; i < Grid.SelectedItems.Count; i++)
                     {
-                        DataRowView row = Grid.SelectedItems[i] as DataRowView;
-                        if (row != null)
+                        DataRowView selectedRow = Grid.SelectedItems[i] as DataRowView;
+                        if (selectedRow != null)
                         {
-                            DataRow csRow = row.Row;
+                            DataRow row = selectedRow.Row;
 
                             // The fields are read by column position, not by name. Index 0 must be
                             // the book ID and 1–18 must follow the order of the edit boxes, so any
                             // change to the column order of ChangesBook shifts every field.
-                            ID.Text = csRow[0].ToString();
-                            Nazvanie.Text = csRow[1].ToString();
-                            Avtor.Text = csRow[2].ToString();
-                            Seria.Text = csRow[3].ToString();
-                            Section.Text = csRow[4].ToString();
-                            Izdatelsttvo.Text = csRow[5].ToString();
-                            Isbn.Text = csRow[6].ToString();
-                            Artikyl.Text = csRow[7].ToString();
-                            Vozrast.Text = csRow[8].ToString();
-                            God.Text = csRow[9].ToString();
-                            Str.Text = csRow[10].ToString();
-                            Pereplet.Text = csRow[11].ToString();
-                            Paper.Text = csRow[12].ToString();
-                            Format.Text = csRow[13].ToString();
-                            Ves.Text = csRow[14].ToString();
-                            Img.Text = csRow[15].ToString();
-                            Abz1.Text = csRow[16].ToString();
-                            Abz2.Text = csRow[17].ToString();
-                            Abz3.Text = csRow[18].ToString();
+                            ID.Text = row[0].ToString();
+                            Nazvanie.Text = row[1].ToString();
+                            Avtor.Text = row[2].ToString();
+                            Seria.Text = row[3].ToString();
+                            Section.Text = row[4].ToString();
+                            Izdatelsttvo.Text = row[5].ToString();
+                            Isbn.Text = row[6].ToString();
+                            Artikyl.Text = row[7].ToString();
+                            Vozrast.Text = row[8].ToString();
+                            God.Text = row[9].ToString();
+                            Str.Text = row[10].ToString();
+                            Pereplet.Text = row[11].ToString();
+                            Paper.Text = row[12].ToString();
+                            Format.Text = row[13].ToString();
+                            Ves.Text = row[14].ToString();
+                            Img.Text = row[15].ToString();
+                            Abz1.Text = row[16].ToString();
+                            Abz2.Text = row[17].ToString();
+                            Abz3.Text = row[18].ToString();
                         }
                     }
                 }
@@ -164,51 +164,51 @@ namespace Kursach
                 // receives them.
                 if (Grid.SelectedItems.Count > 0)
                 {
-                    DataRowView row = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as DataRowView;
-                    if (row != null)
+                    DataRowView selectedRow = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as DataRowView;
+                    if (selectedRow != null)
                     {
-                        DataRow csRow = row.Row;
+                        DataRow row = selectedRow.Row;
 
                         // Each field is written by its own UPDATE inside one transaction. If a
                         // statement fails, closing the connection in the catch rolls back the ones
                         // before it.
                         connection.Open();
                         SqlTransaction transaction = connection.BeginTransaction();
-                        SqlCommand command = CreateUpdateCommand("Nazvanie", Nazvanie.Text, csRow[0].ToString(), transaction);
+                        SqlCommand command = CreateUpdateCommand("Nazvanie", Nazvanie.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("AvtorFIO", Avtor.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("AvtorFIO", Avtor.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Seria", Seria.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Seria", Seria.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Section", Section.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Section", Section.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Izdatelstvo", Izdatelsttvo.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Izdatelstvo", Izdatelsttvo.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("ISBN", Isbn.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("ISBN", Isbn.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Artikyl", Artikyl.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Artikyl", Artikyl.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Vozrast", Vozrast.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Vozrast", Vozrast.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("GodIzdaniya", God.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("GodIzdaniya", God.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Kol_vo_str", Str.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Kol_vo_str", Str.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Pereplet", Pereplet.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Pereplet", Pereplet.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Paper", Paper.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Paper", Paper.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Formatk", Format.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Formatk", Format.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Ves", Ves.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Ves", Ves.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Pathimg", Img.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Pathimg", Img.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Abz1", Abz1.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Abz1", Abz1.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Abz2", Abz2.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Abz2", Abz2.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
-                        command = CreateUpdateCommand("Abz3", Abz3.Text, csRow[0].ToString(), transaction);
+                        command = CreateUpdateCommand("Abz3", Abz3.Text, row[0].ToString(), transaction);
                         command.ExecuteNonQuery();
                         transaction.Commit();
                         connection.Close();

@@ -68,10 +68,10 @@ namespace Kursach
                     sqlCommand.CommandText = "Select * From DataUsers Where UserName=@UserName AND UserSurname=@UserSurname";
                     sqlCommand.Parameters.AddWithValue("@UserName", Name.Text);
                     sqlCommand.Parameters.AddWithValue("@UserSurname", SurName.Text);
-                    SqlDataReader sqlDR = sqlCommand.ExecuteReader();
-                    sqlDR.Read();
+                    SqlDataReader reader = sqlCommand.ExecuteReader();
+                    reader.Read();
                     //Если сравнение совпало, то создаём новое окно и закрываем текущее
-                    if (PasswordHash.Verify(Pass.Password, (string)sqlDR["UserPassword"]))
+                    if (PasswordHash.Verify(Pass.Password, (string)reader["UserPassword"]))
                     {
                         MainWindow mw = new MainWindow();
                         connection.Close();

@@ -82,10 +82,10 @@ namespace Kursach
                 adapter.Fill(Tab);
                 foreach (DataRow row in Tab.Rows)
                 {
-                    foreach (var i in row.ItemArray)
+                    foreach (var cell in row.ItemArray)
                     {
                         ComboBoxItem item = new ComboBoxItem();
-                        item.Content = i.ToString();
+                        item.Content = cell.ToString();
                         BoxItem.Items.Add(item);
                     }
                 }
@@ -109,10 +109,10 @@ namespace Kursach
                 adapter.Fill(Tab);
                 foreach (DataRow row in Tab.Rows)
                 {
-                    foreach (var i in row.ItemArray)
+                    foreach (var cell in row.ItemArray)
                     {
                         ComboBoxItem item = new ComboBoxItem();
-                        item.Content = i.ToString();
+                        item.Content = cell.ToString();
                         BoxNumber.Items.Add(item);
                     }
                 }
@@ -136,10 +136,10 @@ namespace Kursach
                 adapter.Fill(Tab);
                 foreach (DataRow row in Tab.Rows)
                 {
-                    foreach (var i in row.ItemArray)
+                    foreach (var cell in row.ItemArray)
                     {
                         ComboBoxItem item = new ComboBoxItem();
-                        item.Content = i.ToString();
+                        item.Content = cell.ToString();
                         BoxAvtor.Items.Add(item);
                     }
                 }
@@ -167,9 +167,9 @@ namespace Kursach
                     adapter.Fill(Tab);
                     foreach (DataRow row in Tab.Rows)
                     {
-                        foreach (var i in row.ItemArray)
+                        foreach (var cell in row.ItemArray)
                         {
-                            BoxAvtor.Text = i.ToString();
+                            BoxAvtor.Text = cell.ToString();
                         }
                     }
                     connection.Close();
@@ -219,9 +219,9 @@ namespace Kursach
                     adapter.Fill(Tab);
                     foreach (DataRow row in Tab.Rows)
                     {
-                        foreach (var i in row.ItemArray)
+                        foreach (var cell in row.ItemArray)
                         {
-                            BoxNumber.Text = i.ToString();
+                            BoxNumber.Text = cell.ToString();
                         }
                     }
                     connection.Close();
@@ -249,12 +249,12 @@ namespace Kursach
                     adapter.Fill(Tab);
                     foreach (DataRow row in Tab.Rows)
                     {
-                        string s = "";
-                        foreach (var i in row.ItemArray)
+                        string fio = "";
+                        foreach (var cell in row.ItemArray)
                         {
-                            s += i.ToString() + " ";
+                            fio += cell.ToString() + " ";
                         }
-                        BoxFio.Text = s.Remove(s.Length - 1);
+                        BoxFio.Text = fio.Remove(fio.Length - 1);
                     }
                     connection.Close();
                 }
@@ -281,9 +281,9 @@ namespace Kursach
                     adapter.Fill(Tab);
                     foreach (DataRow row in Tab.Rows)
                     {
-                        foreach (var i in row.ItemArray)
+                        foreach (var cell in row.ItemArray)
                         {
-                            BoxItem.Text = i.ToString();
+                            BoxItem.Text = cell.ToString();
                         }
                     }
                     connection.Close();
@@ -308,9 +308,9 @@ namespace Kursach
                 foreach (DataRow row in Tab.Rows)
                 {
                     ComboBoxItem item = new ComboBoxItem();
-                    foreach (var i in row.ItemArray)
+                    foreach (var cell in row.ItemArray)
                     {
-                        item.Content += i.ToString() + " ";
+                        item.Content += cell.ToString() + " ";
                     }
                     item.Content = item.Content.ToString().Remove(item.Content.ToString().Length - 1);
                     BoxFio.Items.Add(item);

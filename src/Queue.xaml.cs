@@ -23,10 +23,10 @@ namespace Kursach
             VisibleDataBase(_name);
         }
 
-        private void VisibleDataBase(string _name)
+        private void VisibleDataBase(string name)
         {
             SqlCommand command = new SqlCommand("Select * From QueBook join DataBook on DataBook.IDBook = QueBook.IDBookInQue join DataCards on DataCards.IDCards = QueBook.IDCardInQue Where Nazvanie = @Nazvanie", connection);
-            command.Parameters.AddWithValue("@Nazvanie", (object)_name ?? System.DBNull.Value);
+            command.Parameters.AddWithValue("@Nazvanie", (object)name ?? System.DBNull.Value);
             adapter = new SqlDataAdapter(command);
             Table = new DataTable();
 

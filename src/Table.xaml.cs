@@ -81,13 +81,13 @@ namespace Kursach
                     // the selection.
                     for (int i = 0; i < Grid.SelectedItems.Count; i++)
                     {
-                        System.Data.DataRowView your_Row = Grid.SelectedItems[i] as System.Data.DataRowView;
-                        if (your_Row != null)
+                        DataRowView selectedRow = Grid.SelectedItems[i] as DataRowView;
+                        if (selectedRow != null)
                         {
-                            System.Data.DataRow dr = your_Row.Row;
-                            Nazvanie.Text = dr[0].ToString();
-                            Avtor.Text = dr[1].ToString();
-                            God.Text = dr[2].ToString();
+                            DataRow row = selectedRow.Row;
+                            Nazvanie.Text = row[0].ToString();
+                            Avtor.Text = row[1].ToString();
+                            God.Text = row[2].ToString();
                         }
                     }
                 }
@@ -108,19 +108,19 @@ namespace Kursach
                 // receives them.
                 if (Grid.SelectedItems.Count > 0)
                 {
-                    System.Data.DataRowView your_Row = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as System.Data.DataRowView;
-                    if (your_Row != null)
+                    DataRowView selectedRow = Grid.SelectedItems[Grid.SelectedItems.Count - 1] as DataRowView;
+                    if (selectedRow != null)
                     {
-                        System.Data.DataRow dr = your_Row.Row;
+                        DataRow row = selectedRow.Row;
                         // The table has no key that the page reads, so the row is matched on all
                         // three of its old values, and one statement writes the new ones.
                         SqlCommand command = new SqlCommand("UPDATE BookOrder SET Nazvanie=@nazvanie, Avtor=@avtor, God=@god WHERE Nazvanie=@oldNazvanie AND Avtor=@oldAvtor AND God=@oldGod", connection);
                         command.Parameters.AddWithValue("@nazvanie", Nazvanie.Text);
                         command.Parameters.AddWithValue("@avtor", Avtor.Text);
                         command.Parameters.AddWithValue("@god", God.Text);
-                        command.Parameters.AddWithValue("@oldNazvanie", dr[0].ToString());
-                        command.Parameters.AddWithValue("@oldAvtor", dr[1].ToString());
-                        command.Parameters.AddWithValue("@oldGod", dr[2].ToString());
+                        command.Parameters.AddWithValue("@oldNazvanie", row[0].ToString());
+                        command.Parameters.AddWithValue("@oldAvtor", row[1].ToString());
+                        command.Parameters.AddWithValue("@oldGod", row[2].ToString());
                         connection.Open();
                         command.ExecuteNonQuery();
                         connection.Close();

@@ -11,14 +11,14 @@ namespace Kursach.Books
     /// </summary>
     public partial class Book : Page
     {
-        public string _Name;
+        public string _name;
         
         SqlConnection connection = new SqlConnection(Properties.Settings.Default.KursachConnectionString);
 
-        public Book(string Name)
+        public Book(string name)
         {
             // Stored so the order and queue frames can be built later for the same title.
-            _Name = Name;
+            _name = name;
             try
             {
                 InitializeComponent();
@@ -26,7 +26,7 @@ namespace Kursach.Books
                 command.Connection = connection;
                 connection.Open();
                 command.CommandText = "Select * From DataBook Where Nazvanie=@name";
-                command.Parameters.AddWithValue("@name", Name);
+                command.Parameters.AddWithValue("@name", name);
                 SqlDataReader reader = command.ExecuteReader();
                 // The result of Read is ignored; if no row has this title, the next field access
                 // throws, and the catch shows the error over whatever was filled so far.
@@ -90,12 +90,12 @@ namespace Kursach.Books
         private void fr_Loaded(object sender, RoutedEventArgs e)
         {
             // Runs on every expand, so a new AddQueue page is navigated to each time.
-            fr.NavigationService.Navigate(new AddQueue(_Name));
+            fr.NavigationService.Navigate(new AddQueue(_name));
         }
 
         private void Expander_Loaded_1(object sender, RoutedEventArgs e)
         {
-            fr1.NavigationService.Navigate(new Queue(_Name));
+            fr1.NavigationService.Navigate(new Queue(_name));
         }
     }
 }
