@@ -144,15 +144,15 @@ namespace KURSACH
         /// <summary>
         /// Name is left null with this constructor.
         /// </summary>
-        public CRect(BigRect br, int width, int heght)
+        public CRect(BigRect br, int width, int height)
         {
             // The size is not subtracted here, so the rectangle may extend past the container
             // edge.
             x = rnd.Next(br.Width);
             y = rnd.Next(br.Height);
             this.width = width;
-            this.height = heght;
-            s = width * heght;
+            this.height = height;
+            s = width * height;
             c = Color.FromArgb(rnd.Next(255), rnd.Next(255), rnd.Next(255));
         }
 

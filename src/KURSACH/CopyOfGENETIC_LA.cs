@@ -275,7 +275,7 @@ namespace KURSACH
             }
             // The flag is true when the spread of the blocks fits within br's width and height.
             // The check looks at spread only, not at an offset from the origin.
-            inBR = (max_x - min_x > br.Width || max_y - min_y > br.Height) ? false : true;
+            inBR = !(max_x - min_x > br.Width || max_y - min_y > br.Height);
         }
         /// <summary>
         /// Реализация кроссинговера
@@ -419,21 +419,21 @@ namespace KURSACH
             // The value is quantised to eight steps over 0 to 50. One step is 6.25, so 25 gives
             // index 4, Gray code 6, and the string 00000110.
             return greys_code.BinStringFormat
-                (Convert.ToString(greys_code.Bin2Grey((byte)(Math.Round(value / getIntervals(0, 50, 8), 0))), 2).ToString());
+                (Convert.ToString(greys_code.Bin2Grey((byte)(Math.Round(value / getIntervals(0, 50, 8), 0))), 2));
         }
         /// <summary>
         /// Вычисление шага значения для границ анализа целочисленных величин
         /// </summary>
-        static double getIntervals(int min_pos, int max_pos, int bit_lenght)
+        static double getIntervals(int min_pos, int max_pos, int bit_length)
         {
-            return ((double)max_pos - min_pos) / bit_lenght;
+            return ((double)max_pos - min_pos) / bit_length;
         }
         /// <summary>
         /// Вычисление шага значения для границ анализа действительных чисел
         /// </summary>
-        static double getIntervals(double min_pos, double max_pos, int bit_lenght)
+        static double getIntervals(double min_pos, double max_pos, int bit_length)
         {
-            return ((double)max_pos - min_pos) / bit_lenght;
+            return (max_pos - min_pos) / bit_length;
         }
         /// <summary>
         /// Поулчение значения хромосомы на основе трех случайным образом сгенерированных чисел
@@ -441,7 +441,7 @@ namespace KURSACH
         public string get_bit_info(byte val)
         {
             return greys_code.BinStringFormat
-                               (Convert.ToString(greys_code.Bin2Grey(val), 2).ToString());
+                               (Convert.ToString(greys_code.Bin2Grey(val), 2));
         }
         /// <summary>
         /// Передача трех значений в хромосому
@@ -574,7 +574,7 @@ namespace KURSACH
                 for (; num > 0; num >>= 1)
                     mask ^= num;
 
-                return (byte)mask;
+                return mask;
             }
             #endregion
             #region Перевод в грей

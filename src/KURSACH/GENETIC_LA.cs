@@ -44,7 +44,7 @@ namespace KURSACH
                 buffer.xmin = (Math.Max(m.xmin, xmin));
                 buffer.ymax = (Math.Min(m.ymax, ymax));
                 buffer.xmax = (Math.Min(m.xmax, xmax));
-                return buffer.IsValid ? true : false;
+                return buffer.IsValid;
             }
         }
         public static class greys_code
@@ -468,20 +468,20 @@ namespace KURSACH
             // The value is scaled into steps of 50/8 = 6.25, rounded, Gray-encoded and padded to 8
             // characters.
             return greys_code.BinStringFormat(Convert.ToString(greys_code.Bin2Grey((
-                byte)Math.Round(value/getIntervals(0,50,8),0)),2).ToString());
+                byte)Math.Round(value/getIntervals(0,50,8),0)),2));
         }
-        private static double getIntervals ( int min_pos , int max_pos, int bit_lenght )
+        private static double getIntervals ( int min_pos , int max_pos, int bit_length )
         {
-            return ((double)max_pos - min_pos) / bit_lenght ;
+            return ((double)max_pos - min_pos) / bit_length ;
         }
-        private static double getIntervals(double min_pos, double max_pos, int bit_lenght)
+        private static double getIntervals(double min_pos, double max_pos, int bit_length)
         {
-            return (max_pos - min_pos) / bit_lenght;
+            return (max_pos - min_pos) / bit_length;
         }
 
         public string get_bit_info( byte val )
         {
-            return greys_code.BinStringFormat(Convert.ToString(greys_code.Bin2Grey(val),2).ToString());
+            return greys_code.BinStringFormat(Convert.ToString(greys_code.Bin2Grey(val),2));
         } 
         public void Calc_bit_info()
         {
