@@ -62,9 +62,9 @@ namespace Kursach
                 foreach (DataRow dataRow in this.Tab.Rows)
                 {
                     ComboBoxItem item = new ComboBoxItem();
-                    foreach (var itemRow in dataRow.ItemArray)
+                    foreach (var cell in dataRow.ItemArray)
                     {
-                        item.Content = item.Content?.ToString() + itemRow.ToString() + " ";
+                        item.Content = item.Content?.ToString() + cell.ToString() + " ";
                     }
 
                     item.Content = item.Content.ToString().Remove(item.Content.ToString().Length - 1);
@@ -97,10 +97,10 @@ namespace Kursach
                 this.adapter.Fill(this.Tab);
                 foreach (DataRow dataRow in this.Tab.Rows)
                 {
-                    foreach (var itemRow in dataRow.ItemArray)
+                    foreach (var cell in dataRow.ItemArray)
                     {
                         ComboBoxItem item = new ComboBoxItem();
-                        item.Content = itemRow.ToString();
+                        item.Content = cell.ToString();
 
                         this.BoxNumber.Items.Add(item);
                     }
@@ -138,9 +138,9 @@ namespace Kursach
                     this.adapter.Fill(this.Tab);
                     foreach (DataRow dataRow in this.Tab.Rows)
                     {
-                        foreach (var itemRow in dataRow.ItemArray)
+                        foreach (var cell in dataRow.ItemArray)
                         {
-                            this.BoxNumber.Text = itemRow.ToString();
+                            this.BoxNumber.Text = cell.ToString();
                         }
                     }
 
@@ -180,9 +180,9 @@ namespace Kursach
                     foreach (DataRow dataRow in this.Tab.Rows)
                     {
                         var fio = string.Empty;
-                        foreach (var itemRow in dataRow.ItemArray)
+                        foreach (var cell in dataRow.ItemArray)
                         {
-                            fio += itemRow.ToString() + " ";
+                            fio += cell.ToString() + " ";
                         }
 
                         this.BoxFio.Text = fio.Remove(fio.Length - 1);
